@@ -1,0 +1,40 @@
+using UnityEngine;
+using System;
+
+/// <summary>
+/// Marker attribute with no members; only its presence on a member carries meaning.
+/// </summary>
+public class DoNotViewInEditorAttribute : System.Attribute
+{
+    public DoNotViewInEditorAttribute()
+    {
+        
+    }
+}
+
+/// <summary>
+/// Limited to properties, at most once each; KeyEnumerator is the only value set by the
+/// constructor.
+/// </summary>
+[AttributeUsage(AttributeTargets.Property, AllowMultiple = false)]
+public class IndexPropertyAttribute : Attribute
+{
+    public string KeyEnumerator;
+    public string DependedKeyEnumerator;
+    
+    public IndexPropertyAttribute(string KeyEnumerator)
+    {
+        this.KeyEnumerator = KeyEnumerator;
+    }
+}
+
+/// <summary>
+/// This name matches an attribute in UnityEngine, so references in files that import that namespace
+/// can become ambiguous.
+/// </summary>
+public class HideInInspector : Attribute {
+	public HideInInspector()
+	{
+		
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[AddComponentMenu("Scripts/Inne/Cannon")]
+public class Cannon : MonoBehaviour 
+{
+	public GameObject FxShoot;
+	public Vector3 FxOffsetPos;
+}
