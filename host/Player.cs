@@ -18,6 +18,11 @@ public static class Player
 		s_bReported = false;
 		PlayerPrefs.Reset(prefsFile);
 		Engine.SceneBuilder = Scenes.Build;
+		// The game's achievements as set up on the Game Center service.
+		GameCenterBinding.AchievementIds.Clear();
+		foreach (KeyValuePair<string, int> kind in new Dictionary<string, int> { { "E", 7 }, { "M", 9 }, { "H", 4 }, { "S", 5 } })
+			for (int i = 1; i <= kind.Value; i++)
+				GameCenterBinding.AchievementIds.Add("JD_" + kind.Key + i.ToString("D2"));
 		Engine.LoadLevel(scene);
 	}
 

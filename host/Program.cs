@@ -26,6 +26,7 @@ public static class Program
 			try { Console.Write(Player.Command(line)); }
 			catch (Exception e) { Console.WriteLine("error: " + e.Message); }
 		}
+		Engine.Broadcast("OnApplicationQuit", null);
 		Console.Write(Player.EndReport());
 		return 0;
 	}

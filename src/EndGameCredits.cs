@@ -22,6 +22,13 @@ public class EndGameCredits : MonoBehaviour
 		m_COKineticScroll = gameObject.GetComponentInChildren<KineticScroll>();
 	}
 	
+	void Start()
+	{
+		// The credits arrive behind the loading screen; they roll as it fades out.
+		GUILoadingScreen2.instance.ActivateFadeOut();
+		OnActivate();
+	}
+	
 	void Update()
 	{
 		// The release is checked before the press, so a press and release in the same frame leave

@@ -13,7 +13,7 @@ public class GUIBtnLoadScene : MonoBehaviour
 	{
 		// Clicks are accepted only while the loading screen is idle, which prevents starting a
 		// second load mid-fade.
-		if( Input.GetMouseButtonDown(0) && GUILoadingScreen2.instance.ScreenState == GUILoadingScreen2.EState.NORMAL )
+		if( Input.GetMouseButtonDown(0) && GUILoadingScreen2.instance.ScreenState == GUILoadingScreen2.EScreenState.HIDE )
 		{
 			Ray		tRay = Camera.mainCamera.ScreenPointToRay( Input.mousePosition );
 			RaycastHit	tHit;

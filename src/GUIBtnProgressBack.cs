@@ -4,6 +4,12 @@ public class GUIBtnProgressBack : MonoBehaviour
 {
 	public	Collider	_Collider;
 	
+	void Start()
+	{
+		// The scene arrives behind the loading screen, which must fade out to show it.
+		GUILoadingScreen2.instance.ActivateFadeOut();
+	}
+	
 	void Update()
 	{
 		// Escape is not gated on the loading-screen state, unlike clicks, so it can trigger during
@@ -12,7 +18,7 @@ public class GUIBtnProgressBack : MonoBehaviour
 		{
 			EvPressed();
 		}
-		else if( Input.GetMouseButtonDown(0) && GUILoadingScreen2.instance.ScreenState == GUILoadingScreen2.EState.NORMAL )
+		else if( Input.GetMouseButtonDown(0) && GUILoadingScreen2.instance.ScreenState == GUILoadingScreen2.EScreenState.HIDE )
 		{
 			Ray		tRay = Camera.mainCamera.ScreenPointToRay( Input.mousePosition );
 			RaycastHit	tHit;

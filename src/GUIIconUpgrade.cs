@@ -78,7 +78,7 @@ public class GUIIconUpgrade : MonoBehaviour
 		
 		// UNSCALE is taken here as the end of the hiding animation; checking it any earlier would
 		// cut the shrink short.
-		if (_ScaleShake.getState() == ScaleShake.EState.UNSCALE)
+		if (_ScaleShake.getState() == ScaleShake.eHEAD_STATE.HEAD_STATE_HIDE)
 		{
 			Destroy(this.gameObject);
 			m_eStatus = EStatus.DESTROYED;

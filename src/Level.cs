@@ -45,7 +45,8 @@ public class Level : MonoBehaviour
 		TUTORIAL,
 		MODE_NORMAL,
 		PAUSE,
-		END_GAME
+		END_GAME,
+		MODE_BUILD
 	}
 	
 	GameObject m_GOMainGemsPool;
@@ -281,7 +282,7 @@ public class Level : MonoBehaviour
 	/// </summary>
 	public void UpdateStageStatus ()
 	{
-		PlanetStageIcon.EStageStatus state = (PlanetStageIcon.EStageStatus)SecurePrefs.GetInt(m_strStageName + "State", (int)PlanetStageIcon.EStageStatus.STAGE_STATE_LOCKED);
+		PlanetStageIcon.EStageStatus state = (PlanetStageIcon.EStageStatus)SecurePrefs.GetInt(m_strStageName + "State", (int)PlanetStageIcon.EStageStatus.STAGE_STATE_HIDE);
 		
 		if ( state != PlanetStageIcon.EStageStatus.STAGE_STATE_PERFECT)
 		{
@@ -451,7 +452,7 @@ public class Level : MonoBehaviour
 		IDictionaryEnumerator etSaves = StagesNames.GetStageFileNamesEnumerator();
 		while(etSaves.MoveNext())
 		{
-			SecurePrefs.SetInt (etSaves.Value.ToString() + "State", (int)PlanetStageIcon.EStageStatus.STAGE_STATE_LOCKED);
+			SecurePrefs.SetInt (etSaves.Value.ToString() + "State", (int)PlanetStageIcon.EStageStatus.STAGE_STATE_HIDE);
 		}
 		
 		SecurePrefs.SetInt (StagesNames.GetStageFileName(11) + "State", (int)PlanetStageIcon.EStageStatus.STAGE_STATE_AVAILABLE);

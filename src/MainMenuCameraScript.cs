@@ -381,7 +381,7 @@ public class MainMenuCameraScript : MonoBehaviour
 	#region DialogConfirm
 	protected void EvQuitConfirmed(TDialog.EButtonType eButtonType)
 	{
-		if (eButtonType == TDialog.EButtonType.OK)
+		if (eButtonType == TDialog.EButtonType.YES)
 		{
 			print("Quit");
 			Application.Quit();

@@ -27,6 +27,7 @@ public class Monster : MonoBehaviour
     {
         MONSTER_RED,
         MONSTER_BLUE,
+        MAX,
     }
 
     //private-fields

@@ -127,7 +127,7 @@ public class MonsterBoss : Monster {
 				m_vGemsTaken.Add( coGemTaken );
 				// Only the first grab from walking starts the pause and fixes the pool; later
 				// grabs keep the pool set by that first one.
-				if( coGemTaken.m_ePrevGameState == EMonsterState.MOVING ) {
+				if( m_PrivateData.m_eMonsterState == EMonsterState.MOVING ) {
 					m_PrivateData.m_eMonsterState		= EMonsterState.TAKING_GEM;
 					m_PrivateData.m_fTimer				= TimeBtwEating;
 					m_COCurrGemsPool					= pool;

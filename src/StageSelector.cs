@@ -149,7 +149,7 @@ public class	StageSelector: MonoBehaviour
 	{
         // Input is ignored while the intro plays, while the planet is still turning to an icon, or
         // while the loading screen is fading.
-        if (m_bAnimStartGamePlaying || m_fTimerRotate > 0 || GUILoadingScreen2.instance.ScreenState != GUILoadingScreen2.eScreenState.ES_NONE)
+        if (m_bAnimStartGamePlaying || m_fTimerRotate > 0 || GUILoadingScreen2.instance.ScreenState != GUILoadingScreen2.EScreenState.HIDE)
 		{
 			return;
 		}

@@ -22,6 +22,12 @@ public static class GameCenterBinding
 	/// </summary>
 	public	static	List<string>										DashboardCalls	= new List<string>();
 
+	/// <summary>
+	/// The achievements set up for the game on the service; getAchievements lists each of them
+	/// with the player's completion.
+	/// </summary>
+	public	static	List<string>										AchievementIds	= new List<string>();
+
 	// Best score per leaderboard category, per player.
 	private	static	Dictionary<string, Dictionary<string, long>>		m_vScores		= new Dictionary<string, Dictionary<string, long>>();
 	// Highest percent reported per achievement.
@@ -151,7 +157,8 @@ public static class GameCenterBinding
 	}
 
 	/// <summary>
-	/// Hands back fresh copies of the kept achievements, so the receiver's changes stay its own.
+	/// Hands back fresh copies of the game's achievements and of any other kept one, so the
+	/// receiver's changes stay its own.
 	/// </summary>
 	public static void getAchievements()
 	{
@@ -161,8 +168,12 @@ public static class GameCenterBinding
 			return;
 		}
 		List<GameCenterAchievement> vAchievements = new List<GameCenterAchievement>();
-		foreach (KeyValuePair<string, float> pair in m_vAchievements)
-			vAchievements.Add(new GameCenterAchievement { identifier = pair.Key, completed = pair.Value >= 100f });
+		List<string> vIds = new List<string>(AchievementIds);
+		foreach (string strId in m_vAchievements.Keys)
+			if (!vIds.Contains(strId))
+				vIds.Add(strId);
+		foreach (string strId in vIds)
+			vAchievements.Add(new GameCenterAchievement { identifier = strId, completed = m_vAchievements.ContainsKey(strId) && m_vAchievements[strId] >= 100f });
 		GameCenterManager.RaiseAchievementsLoaded(vAchievements);
 	}
 

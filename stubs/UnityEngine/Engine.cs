@@ -40,7 +40,11 @@ namespace UnityEngine
 		/// <summary>Forgets every object, timer, input and in-memory pref: a fresh player.</summary>
 		public static void Reset()
 		{
-			foreach (GameObject go in s_Objects.ToArray()) go.m_bDestroyed = true;
+			foreach (GameObject go in s_Objects.ToArray())
+			{
+				go.m_bDestroyed = true;
+				foreach (Component c in go.m_Components) c.m_bDestroyed = true;
+			}
 			s_Objects.Clear(); s_Destroys.Clear(); s_DelayedDestroys.Clear(); s_AwakeQueue.Clear();
 			s_Coroutines.Clear(); s_Invokes.Clear(); s_PendingLoads.Clear();
 			s_nDefer = 0; s_bBuildingPrefab = false; s_GUIClicked = null;
@@ -123,6 +127,20 @@ namespace UnityEngine
 			return d[name] = m;
 		}
 
+		/// <summary>The overload of a message that takes the value sent (or none).</summary>
+		static MethodInfo FindMethod(Type t, string name, object value)
+		{
+			MethodInfo m = FindMethod(t, name);
+			if (m == null || value == null) return m;
+			for (Type x = t; x != null && x != typeof(MonoBehaviour); x = x.BaseType)
+				foreach (MethodInfo mi in x.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					ParameterInfo[] p = mi.GetParameters();
+					if (mi.Name == name && p.Length == 1 && p[0].ParameterType.IsInstanceOfType(value)) return mi;
+				}
+			return m;
+		}
+
 		static object Invoke(MonoBehaviour b, MethodInfo m, object value)
 		{
 			try
@@ -161,7 +179,7 @@ namespace UnityEngine
 			foreach (Component c in go.m_Components.ToArray())
 			{
 				if (!(c is MonoBehaviour b) || !c) continue;
-				MethodInfo m = FindMethod(b.GetType(), method);
+				MethodInfo m = FindMethod(b.GetType(), method, value);
 				if (m == null) continue;
 				bFound = true;
 				Invoke(b, m, value);

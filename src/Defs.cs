@@ -1,0 +1,4 @@
+// Namespace imported by PowerUpManager; it declares no types.
+namespace Defs
+{
+}
