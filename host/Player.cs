@@ -160,7 +160,9 @@ public static class Player
 			if (!c.enabled || cam == null) continue;
 			Vector3 s = cam.WorldToScreenPoint(c.bounds.center);
 			if (s.z < 0f || s.x < 0f || s.y < 0f || s.x > Screen.width || s.y > Screen.height) continue;
-			sb.AppendLine("tap " + c.name + " at " + s.x.ToString("0", CultureInfo.InvariantCulture) + "," + s.y.ToString("0", CultureInfo.InvariantCulture));
+			Renderer r = c.GetComponent<Renderer>();
+			sb.AppendLine("tap " + c.name + " at " + s.x.ToString("0", CultureInfo.InvariantCulture) + "," + s.y.ToString("0", CultureInfo.InvariantCulture)
+				+ (r != null && !r.enabled ? " (hidden)" : ""));
 		}
 		return sb.ToString();
 	}

@@ -16,18 +16,18 @@ public static class Program
 		}
 		Player.Start(scene, Path.Combine(Directory.GetCurrentDirectory(), "player.prefs"));
 		Engine.EchoLog = Environment.GetEnvironmentVariable("HOST_LOG") == "1";
-		TextReader reader = input != null ? new StreamReader(input) : Console.In;
-		Console.WriteLine("loaded " + Application.loadedLevelName);
+		TextReader reader = input != null ? new StreamReader(input) : System.Console.In;
+		System.Console.WriteLine("loaded " + Application.loadedLevelName);
 		string line;
 		while (!Player.Ended && (line = reader.ReadLine()) != null)
 		{
 			line = line.Trim();
 			if (line.Length == 0 || line.StartsWith("#")) continue;
-			try { Console.Write(Player.Command(line)); }
-			catch (Exception e) { Console.WriteLine("error: " + e.Message); }
+			try { System.Console.Write(Player.Command(line)); }
+			catch (Exception e) { System.Console.WriteLine("error: " + e.Message); }
 		}
 		Engine.Broadcast("OnApplicationQuit", null);
-		Console.Write(Player.EndReport());
+		System.Console.Write(Player.EndReport());
 		return 0;
 	}
 }

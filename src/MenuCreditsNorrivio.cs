@@ -18,7 +18,7 @@ public class MenuCreditsNorrivio : MonoBehaviour {
 	public MainMenuCameraScript _CameraScrypt;
 	
 	public ParticleEmitter _Emitter;
-	public MoveTextureC _MoveTexture;
+	public UVMoverC _MoveTexture;
 	
 	private bool m_bDragObj = false;
 	

@@ -63,7 +63,7 @@ public class SoundManager : MonoBehaviour
 		}
 	}
 	
-	public SoundData[]	_Sounds;
+	public SoundData[]	_Sounds = new SoundData[0];
 	/// <summary>
 	/// False mutes: PlaySound then plays nothing.
 	/// </summary>

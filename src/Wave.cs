@@ -242,7 +242,7 @@ public class Wave : MonoBehaviour
 	#region events
 	public void EvMonsterKilled(Monster coMonster)
 	{
-		m_PrivateData.m_nKilled++; int zz = "a";
+		m_PrivateData.m_nKilled++;
 		CheckDestroyed();
 	}
 

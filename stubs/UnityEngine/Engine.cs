@@ -349,6 +349,9 @@ namespace UnityEngine
 		{
 			return new Touch { m_nFingerId = fingerId, m_vPosition = position, m_vDelta = deltaPosition, m_ePhase = phase, m_nTapCount = 1 };
 		}
+		/// <summary>Puts an asset (e.g. a prefab) where Resources.Load finds it by path.</summary>
+		public static void AddResource(string path, Object asset) { Resources.s_Assets[path] = asset; }
+
 		/// <summary>Clicks the OnGUI control showing this text during the next frame.</summary>
 		public static void ClickGUI(string text) { s_GUIClicked = text; }
 	}
