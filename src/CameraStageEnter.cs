@@ -52,6 +52,7 @@ public class CameraStageEnter : MonoBehaviour
 			GameInput.instance.MouseInputLocked = false;
 			GameStatus.instance.EvCameraZoomOutEnd();
 			WaveManager.instance.ActivateWave();
+			TowerPlaceManager.instance.ActivatePopUp();
 			
 			// Point filtering is chosen only at exactly 1024x768.
 			if(Screen.width == 1024 && Screen.height == 768)
@@ -83,6 +84,7 @@ public class CameraStageEnter : MonoBehaviour
 				}
 				else {
 					GameInput.instance.MouseInputLocked = false;
+					GameStatus.instance.EvCameraZoomOutEnd();
 					WaveManager.instance.ActivateWave();
 					TowerPlaceManager.instance.ActivatePopUp();
 					

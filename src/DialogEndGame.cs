@@ -552,11 +552,10 @@ public class DialogEndGame : TDialog
     }
 
     /// <summary>
-    /// Listeners are told only after the level restart has been requested.
+    /// The listeners (Level among them) restart the stage.
     /// </summary>
     private void EvBtnResetPressed()
     {
-        Level.instance.EvRestartStage();
         _SfxButtonRestartPressed.Play();
 
         if (EventBtnRestartPressed != null)

@@ -194,7 +194,7 @@ public class DialogManager : TSingleton< DialogManager >
 	{
 		if(m_coFocusDialog)			
 		{
-			m_coFocusDialog.EvMouseButtonUp( vPos );
+			m_coFocusDialog.EvMouseButton( vPos );
 		}
 	}
 }

@@ -60,11 +60,16 @@ public class MusicManager : MonoBehaviour
 		m_fMaxVolume = m_COAudio.volume;
 		m_COAudio.loop = true;
 		
-		// Boss events: subscribe here to MonsterBoss.EventBossCreated and EventBossKilled once
-		// the stage core compiles, with handlers calling SetBossOnStage(true / false); unsubscribe
-		// in OnDestroy.
+		MonsterBoss.EventBossCreated += EvBossCreated;
+		MonsterBoss.EventBossKilled += EvBossKilled;
 		
 		PlayStageMusic();
+	}
+	
+	void OnDestroy()
+	{
+		MonsterBoss.EventBossCreated -= EvBossCreated;
+		MonsterBoss.EventBossKilled -= EvBossKilled;
 	}
 	
 	void Update()
@@ -113,12 +118,14 @@ public class MusicManager : MonoBehaviour
 		PlayStageMusic();
 	}
 	
-	/// <summary>
-	/// Called by the boss event handlers (see Awake).
-	/// </summary>
-	private void SetBossOnStage( bool bOnStage )
+	private void EvBossCreated( MonsterBoss coBoss )
 	{
-		m_bBossOnStage = bOnStage;
+		m_bBossOnStage = true;
+	}
+	
+	private void EvBossKilled( MonsterBoss coBoss )
+	{
+		m_bBossOnStage = false;
 	}
 	
 	/// <summary>

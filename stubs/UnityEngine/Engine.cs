@@ -40,11 +40,7 @@ namespace UnityEngine
 		/// <summary>Forgets every object, timer, input and in-memory pref: a fresh player.</summary>
 		public static void Reset()
 		{
-			foreach (GameObject go in s_Objects.ToArray())
-			{
-				go.m_bDestroyed = true;
-				foreach (Component c in go.m_Components) c.m_bDestroyed = true;
-			}
+			foreach (GameObject go in s_Objects.ToArray()) DestroyNow(go);
 			s_Objects.Clear(); s_Destroys.Clear(); s_DelayedDestroys.Clear(); s_AwakeQueue.Clear();
 			s_Coroutines.Clear(); s_Invokes.Clear(); s_PendingLoads.Clear();
 			s_nDefer = 0; s_bBuildingPrefab = false; s_GUIClicked = null;
