@@ -238,8 +238,8 @@ public static partial class Scenes
 			GameObject goConfirm = Mesh("DialogConfirm", dialogs, new Vector3(0f, 0f, -2f));
 			TextMesh textRestart = Text("TextRestart", goConfirm, new Vector3(0f, 40f, -1f), "Restart the stage?");
 			TextMesh textQuit = Text("TextQuit", goConfirm, new Vector3(0f, 40f, -1f), "Quit to the map?");
-			GameObject bYes = GuiButton("YES", goConfirm, new Vector3(-60f, -30f, -1f), 80f, 32f, false, "Yes");
-			GameObject bNo = GuiButton("NO", goConfirm, new Vector3(60f, -30f, -1f), 80f, 32f, false, "No");
+			GameObject bYes = GuiButton("YES", goConfirm, new Vector3(-60f, -100f, -1f), 80f, 32f, false, "Yes");
+			GameObject bNo = GuiButton("NO", goConfirm, new Vector3(60f, -100f, -1f), 80f, 32f, false, "No");
 			DialogConfirm confirm = goConfirm.AddComponent<DialogConfirm>();
 			confirm._TextRestart = textRestart;
 			confirm._TextQuit = textQuit;
@@ -597,18 +597,18 @@ public static partial class Scenes
 			new Vector3(-4.6f, 0f, 2.8f),
 			new Vector3(-2.2f, 0f, 2.8f),
 			new Vector3(-1.2f, 0f, 1.0f),
-			new Vector3(1.8f, 0f, 1.0f),
+			new Vector3(1.2f, 0f, 1.0f),
 			new Vector3(4.6f, 0f, 1.0f),
 		};
-		static readonly Vector3 POOL = new Vector3(3.6f, 0f, 1.0f);
+		static readonly Vector3 POOL = new Vector3(2.4f, 0f, 1.0f);
 		static readonly Vector3[] PLACES =
 		{
 			new Vector3(-3.4f, 0f, 2.0f),
 			new Vector3(-0.8f, 0f, 2.4f),
 			new Vector3(-2.6f, 0f, 1.0f),
-			new Vector3(0.3f, 0f, 1.8f),
-			new Vector3(0.3f, 0f, 0.2f),
-			new Vector3(2.8f, 0f, 0.2f),
+			new Vector3(0.0f, 0f, 1.8f),
+			new Vector3(0.0f, 0f, 0.2f),
+			new Vector3(4.0f, 0f, 0.2f),
 		};
 		static readonly Vector3 BRAIN = new Vector3(-3.6f, 0f, 0.0f);
 

@@ -12,11 +12,20 @@ public static partial class Scenes
 		{ "LoadingScreen", LoadingScreen },
 		{ "Progress", Progress },
 		{ "EndGame", EndGame },
+		{ "MainMenu3D", MainMenu3D },
+		{ "Planeta", Planeta },
+		{ "GUIpanel", GUIpanel },
 	};
 
 	public static bool Build(string name)
 	{
-		if (!s_Builders.TryGetValue(name, out Action build)) return false;
+		Action build;
+		if (!s_Builders.TryGetValue(name, out build))
+		{
+			// Every stage of the game shares one layout.
+			if (!IsStage(name)) return false;
+			build = () => Stage(name);
+		}
 		// The loading screen and Game Center live from the first scene on, kept across loads.
 		if (!GUILoadingScreen2.instance) Persistent();
 		build();
@@ -24,6 +33,14 @@ public static partial class Scenes
 	}
 
 	#region helpers
+	static bool IsStage(string name)
+	{
+		System.Collections.IDictionaryEnumerator stages = StagesNames.GetStageFileNamesEnumerator();
+		while (stages.MoveNext())
+			if (stages.Value.ToString() == name) return true;
+		return false;
+	}
+
 	/// <summary>A new object, under a parent when given.</summary>
 	public static GameObject Obj(string name, GameObject parent = null, Vector3 localPosition = default(Vector3))
 	{

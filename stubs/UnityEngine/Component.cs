@@ -49,7 +49,7 @@ namespace UnityEngine
 
 	public class Behaviour : Component
 	{
-		bool m_bEnabled = true;
+		internal bool m_bEnabled = true;
 		internal bool m_bAwoken, m_bStarted, m_bOnEnableCalled;
 
 		public bool enabled

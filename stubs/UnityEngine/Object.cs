@@ -93,7 +93,8 @@ namespace UnityEngine
 			{
 				goNew = CloneTree(goSrc, map);
 				foreach (KeyValuePair<object, object> kv in new List<KeyValuePair<object, object>>(map))
-					if (kv.Value is Component c) RepointFields(c, kv.Key, map);
+					if (kv.Value is MonoBehaviour mb) CopySerialized(mb, kv.Key, map, 0);
+					else if (kv.Value is Component c) RepointFields(c, kv.Key, map);
 				goNew.name = goSrc.name + "(Clone)";
 				goNew.transform.m_Parent = null;
 				if (place != null)
@@ -124,7 +125,10 @@ namespace UnityEngine
 			foreach (Component c in src.m_Components)
 			{
 				if (!c) continue;
-				Component n = (Component)c.MemberwiseClone();
+				// Scripts get a new instance (field initialisers run) into which their serialized
+				// fields are copied later, as Unity does; engine components are copied whole.
+				Component n = c is MonoBehaviour ? (Component)Activator.CreateInstance(c.GetType(), true) : (Component)c.MemberwiseClone();
+				if (c is Behaviour bc) ((Behaviour)n).m_bEnabled = bc.m_bEnabled;
 				n.m_nId = s_nNextId++;
 				n.m_GameObject = go;
 				if (n is Transform t) { t.m_Children = new List<Transform>(); go.m_Transform = t; }
@@ -165,6 +169,30 @@ namespace UnityEngine
 			}
 		}
 
+		static bool IsSerialized(FieldInfo fi)
+		{
+			return !fi.IsStatic && !fi.IsInitOnly && !fi.IsNotSerialized && (fi.IsPublic || fi.IsDefined(typeof(SerializeField), false))
+				&& IsSerializableType(fi.FieldType);
+		}
+
+		static bool IsSerializableType(Type t)
+		{
+			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
+			if (t.IsArray) return t.GetArrayRank() == 1 && IsSerializableType(t.GetElementType());
+			if (t.IsGenericType) return t.GetGenericTypeDefinition() == typeof(List<>) && IsSerializableType(t.GetGenericArguments()[0]);
+			if (typeof(Delegate).IsAssignableFrom(t) || t.IsAbstract || t.IsInterface) return false;
+			return t.IsSerializable || (t.Namespace == "UnityEngine" && t.IsValueType);
+		}
+
+		/// <summary>Copies the fields that Unity serializes (public or [SerializeField], of a
+		/// serializable type) from src into dst, deep for serializable classes.</summary>
+		static void CopySerialized(object dst, object src, Dictionary<object, object> map, int depth)
+		{
+			for (Type x = src.GetType(); x != null && x != typeof(MonoBehaviour) && x != typeof(object); x = x.BaseType)
+				foreach (FieldInfo fi in x.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (IsSerialized(fi)) fi.SetValue(dst, CopyValue(fi.GetValue(src), map, depth + 1));
+		}
+
 		static object CopyValue(object v, Dictionary<object, object> map, int depth)
 		{
 			if (v == null || depth > 8) return v;
@@ -185,11 +213,12 @@ namespace UnityEngine
 				foreach (object o in src) dst.Add(CopyValue(o, map, depth + 1));
 				return dst;
 			}
-			if (t.IsClass && t.IsSerializable && !typeof(Delegate).IsAssignableFrom(t) && t.Namespace == null)
+			if (t.IsClass && IsSerializableType(t))
 			{
-				object n = Activator.CreateInstance(t, true);
-				foreach (FieldInfo fi in AllFields(t))
-					if (!fi.IsInitOnly) fi.SetValue(n, CopyValue(fi.GetValue(v), map, depth + 1));
+				object n;
+				try { n = Activator.CreateInstance(t, true); }
+				catch (MissingMethodException) { n = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t); }
+				CopySerialized(n, v, map, depth);
 				return n;
 			}
 			if (t.IsValueType && !t.IsPrimitive && !t.IsEnum && t.Namespace == null)
