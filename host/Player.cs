@@ -62,30 +62,40 @@ public static class Player
 		return Camera.main;
 	}
 
+	/// <summary>One finger on the touch screen; as on the device, the mouse follows it.</summary>
+	static void Finger(Vector3 p, Vector3 previous, TouchPhase phase)
+	{
+		Engine.SetMousePosition(p);
+		Engine.SetMouseButton(0, phase != TouchPhase.Ended);
+		Engine.SetTouches(Engine.MakeTouch(0, p, p - previous, phase));
+		Frame();
+	}
+
 	public static void Tap(string target)
 	{
 		Vector3 p = ScreenPoint(target);
 		Engine.SetMousePosition(p);
 		Frame();
-		Engine.SetMouseButton(0, true);
-		Frame();
-		Engine.SetMouseButton(0, false);
+		Finger(p, p, TouchPhase.Began);
+		Finger(p, p, TouchPhase.Ended);
+		Engine.SetTouches();
 		Frame();
 	}
 
 	public static void Drag(string from, string to)
 	{
-		Vector3 a = ScreenPoint(from), b = ScreenPoint(to);
+		Vector3 a = ScreenPoint(from), b = ScreenPoint(to), last = a;
 		Engine.SetMousePosition(a);
 		Frame();
-		Engine.SetMouseButton(0, true);
-		Frame();
+		Finger(a, a, TouchPhase.Began);
 		for (int i = 1; i <= 10; i++)
 		{
-			Engine.SetMousePosition(Vector3.Lerp(a, b, i / 10f));
-			Frame();
+			Vector3 p = Vector3.Lerp(a, b, i / 10f);
+			Finger(p, last, TouchPhase.Moved);
+			last = p;
 		}
-		Engine.SetMouseButton(0, false);
+		Finger(b, b, TouchPhase.Ended);
+		Engine.SetTouches();
 		Frame();
 	}
 

@@ -390,6 +390,7 @@ public static partial class Scenes
 		// The planet and the intro's clip, which the planet's parent plays.
 		GameObject holder = Obj("PlanetHolder");
 		Animation enter = holder.AddComponent<Animation>();
+		holder.AddComponent<PlanetEnterAnimEvents>();
 		enter.playAutomatically = false;
 		AnimationClip enterClip = MenuClip("EnterPlanet", 9f, "EvAnimationStartGameEnded");
 		enterClip.AddEvent(new AnimationEvent { time = 1f, functionName = "EvAnimStartGameEnableSpaceShip" });

@@ -383,11 +383,11 @@ public static partial class Scenes
 
 		static void TowerIcon(GameObject parent, string name, GameObject tower)
 		{
-			GameObject go = Obj(name, parent, new Vector3(0f, ICON_Y, 0f));
-			go.tag = "GUIButton";
-			go.AddComponent<BoxCollider>().size = new Vector3(44f, 44f, 1f);
-			GameObject goActive = Mesh("Active", go, Vector3.zero);
-			GameObject goNotActive = Mesh("NotActive", go, Vector3.zero);
+			// The icon's own quad is the active picture: the screen marks it hidden while the tower
+			// can't be built.
+			GameObject go = GuiButton(name, parent, new Vector3(0f, ICON_Y, 0f), 44f, 44f, true, null);
+			GameObject goActive = go;
+			GameObject goNotActive = Mesh("NotActive", go, new Vector3(0f, 0f, 0.5f));
 			TextMesh price = Text("Price", go, new Vector3(0f, -18f, -1f));
 
 			GUITowerButton button = go.AddComponent<GUITowerButton>();
@@ -409,10 +409,12 @@ public static partial class Scenes
 			GameObject goMenu = Obj("TowerMenu", null, new Vector3(0f, 0f, GUI_Z));
 			roots.Add(goMenu);
 
-			// Upgrade: awake and started at load (its Start hides it), shown by a tap on a tower.
+			// Upgrade: awake and started at load (its Start hides it), shown by a tap on a tower. Its
+			// own quad is the active picture: the screen marks it hidden while the upgrade can't be
+			// bought.
 			GameObject goUp = GuiButton("ButtonUpgrade", goMenu, new Vector3(-30f, 30f, 0f), 44f, 44f, true, null);
-			GameObject goUpActive = Mesh("UpgradeActive", goUp, Vector3.zero);
-			GameObject goUpNotActive = Mesh("UpgradeNotActive", goUp, Vector3.zero);
+			GameObject goUpActive = goUp;
+			GameObject goUpNotActive = Mesh("UpgradeNotActive", goUp, new Vector3(0f, 0f, 0.5f));
 			GameObject goUpProgress = Mesh("UpgradeProgress", goUp, Vector3.zero);
 			GameObject goUpPrice = Text("TextUpgradePrice", goUp, new Vector3(0f, -16f, -1f)).gameObject;
 			GameObject goUpRing = Mesh("UpgradeRing", goUp, new Vector3(0f, 0f, -1f));
@@ -690,7 +692,7 @@ public static partial class Scenes
 			GameObject red = MonsterPrefab("Monster Red", Monster.EMonsterType.MONSTER_RED, 0, FxManager.EFxId.MONSTER_RED_DIE, false);
 			GameObject blue = MonsterPrefab("Monster Blue", Monster.EMonsterType.MONSTER_BLUE, 4, FxManager.EFxId.MONSTER_BLUE_DIE, false);
 			GameObject boss = MonsterPrefab("Monster Boss", Monster.EMonsterType.MONSTER_RED, 0, FxManager.EFxId.RED_BIG_DADDY_DIE, true);
-			Wave wave1 = WaveObj(goWaves, "Wave1", red, null, 3, 6f);
+			WaveObj(goWaves, "Wave1", red, null, 3, 6f);
 			Wave wave2 = WaveObj(goWaves, "Wave2", blue, null, 3, 5f);
 			wave2._PowerUps = new[] { PowerUpPrefab() };
 			WaveObj(goWaves, "Wave3", null, boss, 0, 5f);
@@ -845,6 +847,7 @@ public static partial class Scenes
 				c._MeshRenderer = go.GetComponent<MeshRenderer>();
 				c.ActiveTime = 10f;
 				c.BlinkingTime = 4f;
+				c.FlyAmplitude = 0.5f;
 				return go;
 			});
 		}
@@ -873,6 +876,7 @@ public static partial class Scenes
 				go.GetComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.5f);
 				PowerUpMoneyRain p = go.AddComponent<PowerUpMoneyRain>();
 				p._SpriteId = 40;
+				p.FlyAmplitude = 0.3f;
 				p._PowerUpData = new PowerUpMoneyRain.PowerUpDataMoneyRain { _NumCoins = 3f, _ActiveTime = 2f, _WholeStage = true };
 				ScaleObjToZero toZero = go.GetComponent<ScaleObjToZero>();
 				toZero.ScaleTime = 0.5f;

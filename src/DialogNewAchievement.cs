@@ -20,6 +20,7 @@ public class DialogNewAchievement : TDialog
 	public override void Awake () 
 	{
 		base.Awake();
+		JDAchievements.EventAchievementAwarded += EvAchAwarded;
 	}
 	
 	// Update is called once per frame
@@ -86,6 +87,7 @@ public class DialogNewAchievement : TDialog
 	public override void OnDestroy()
     {
 		base.OnDestroy();
+		JDAchievements.EventAchievementAwarded -= EvAchAwarded;
 	}
 
 	[ContextMenu("Init")]

@@ -164,6 +164,10 @@ public class MainMenuCameraScript : MonoBehaviour
 
     void Update()
     {
+		// An open dialog (the quit confirm) takes the presses.
+		if(Input.GetMouseButtonDown(0) && _DialogManager.NumOpenedDialogs != 0)
+			_DialogManager.EvMouseButtonDown(Input.mousePosition);
+		
 		// While credits, help or the quit dialog is open Escape is left to those screens instead
 		// of quitting.
 		if(!m_bLockStartAndCredits)

@@ -4,16 +4,6 @@ using Xunit;
 
 public class LoadingScreenTests
 {
-	static bool RunUntil(Func<bool> done, float seconds)
-	{
-		for (float t = 0f; t < seconds && Engine.MissingScene == null; t += Player.FRAME)
-		{
-			if (done()) return true;
-			Player.Frame();
-		}
-		return done();
-	}
-
 	[Fact]
 	public void SceneChangeFadesInLoadsTheTargetThroughTheLoadingScreenAndFadesOut()
 	{
@@ -23,15 +13,15 @@ public class LoadingScreenTests
 		GUILoadingScreen2.EvEndFadeOut += ev;
 		try
 		{
-			Assert.True(RunUntil(() => nFadeOutEnds == 1, 3f));
+			Assert.True(Play.Until(() => nFadeOutEnds == 1, 3f));
 			SecurePrefs.SetString("LoadingStageName", "EndGame");
 			GUILoadingScreen2.instance.ActivateFadeIn();
 			Assert.Equal(GUILoadingScreen2.EScreenState.FADE_IN, GUILoadingScreen2.instance.ScreenState);
-			Assert.True(RunUntil(() => Application.loadedLevelName == "LoadingScreen", 3f));
-			Assert.True(RunUntil(() => Application.loadedLevelName == "EndGame", 1f));
+			Assert.True(Play.Until(() => Application.loadedLevelName == "LoadingScreen", 3f));
+			Assert.True(Play.Until(() => Application.loadedLevelName == "EndGame", 1f));
 			Player.Frame();
 			Assert.Equal(1f, GUILoadingScreen2.instance.LoadingProgress);
-			Assert.True(RunUntil(() => nFadeOutEnds == 2, 3f));
+			Assert.True(Play.Until(() => nFadeOutEnds == 2, 3f));
 			Assert.Equal(GUILoadingScreen2.EScreenState.HIDE, GUILoadingScreen2.instance.ScreenState);
 		}
 		finally { GUILoadingScreen2.EvEndFadeOut -= ev; }
@@ -45,8 +35,7 @@ public class LoadingScreenTests
 		Player.Start("Progress", null);
 		SecurePrefs.SetString("LoadingStageName", target);
 		Engine.LoadLevel("LoadingScreen");
-		Player.Wait(0.5f);
-		Assert.Equal(loaded, Engine.MissingScene);
+		Assert.True(Play.UntilLoaded(loaded, 0.5f));
 	}
 
 	[Fact]
@@ -56,21 +45,18 @@ public class LoadingScreenTests
 		Player.Wait(2f);
 		Player.Tap("Stage3.2");
 		Assert.Equal("Stage3.2", SecurePrefs.GetString("LoadingStageName", ""));
-		Player.Wait(3f);
-		Assert.Equal("GUIpanel", Engine.MissingScene);
+		Assert.True(Play.UntilLoaded("GUIpanel", 3f));
 
 		Player.Start("Progress", null);
 		Player.Wait(2f);
 		Player.Tap("Back");
-		Player.Wait(3f);
-		Assert.Equal("Planeta", Engine.MissingScene);
+		Assert.True(Play.UntilLoaded("Planeta", 3f));
 
 		Player.Start("Progress", null);
 		SecurePrefs.SetInt("ProgressMainMenu", 1);
 		Player.Wait(2f);
 		Player.Key(KeyCode.Escape);
-		Player.Wait(3f);
-		Assert.Equal("MainMenu3D", Engine.MissingScene);
+		Assert.True(Play.UntilLoaded("MainMenu3D", 3f));
 	}
 
 	[Fact]
@@ -79,12 +65,12 @@ public class LoadingScreenTests
 		Player.Start("EndGame", null);
 		KineticScroll scroll = GameObject.Find("Credits").GetComponent<KineticScroll>();
 		MeshRenderer back = GameObject.Find("BackToMainMenu").GetComponent<MeshRenderer>();
-		Player.Wait(1f);
+		Player.Wait(2f);
 		float fScroll = scroll.CurrentScroll;
 		Assert.True(fScroll > 1f);
 		Assert.False(back.enabled);
 		Player.Key(KeyCode.Escape);
-		Assert.Null(Engine.MissingScene);
+		Assert.Equal(GUILoadingScreen2.EScreenState.HIDE, GUILoadingScreen2.instance.ScreenState);
 
 		Engine.SetMousePosition(Player.ScreenPoint("Credits"));
 		Engine.SetMouseButton(0, true);
@@ -92,13 +78,12 @@ public class LoadingScreenTests
 		Assert.InRange(scroll.CurrentScroll, fScroll - 0.5f, fScroll + 0.5f);
 		Engine.SetMouseButton(0, false);
 
-		Assert.True(RunUntil(() => back.enabled, 15f));
+		Assert.True(Play.Until(() => back.enabled, 15f));
 		float fMax = 0f;
-		Assert.True(RunUntil(() => { fMax = Mathf.Max(fMax, scroll.CurrentScroll); return scroll.CurrentScroll < fMax - 10f; }, 20f));
+		Assert.True(Play.Until(() => { fMax = Mathf.Max(fMax, scroll.CurrentScroll); return scroll.CurrentScroll < fMax - 10f; }, 20f));
 		Assert.True(fMax >= 39f);
 
 		Player.Key(KeyCode.Escape);
-		Player.Wait(3f);
-		Assert.Equal("MainMenu3D", Engine.MissingScene);
+		Assert.True(Play.UntilLoaded("MainMenu3D", 3f));
 	}
 }

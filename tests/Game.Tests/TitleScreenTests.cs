@@ -12,7 +12,7 @@ public class TitleScreenTests
 		GUITexture gui = GameObject.Find("TitleScreen").GetComponent<GUITexture>();
 		float fMaxAlpha = 0f;
 		string firstImage = null, secondImage = null;
-		for (int i = 0; i < 300 && Engine.MissingScene == null; i++)
+		for (int i = 0; i < 300 && Application.loadedLevelName == "TitleScreen"; i++)
 		{
 			Player.Frame();
 			if (!gui) break;
@@ -23,7 +23,7 @@ public class TitleScreenTests
 		Assert.Equal("Title1", firstImage);
 		Assert.Equal("Title2", secondImage);
 		Assert.InRange(fMaxAlpha, 0.49f, 0.5f);
-		Assert.Equal("MainMenu3D", Engine.MissingScene);
+		Assert.True(Play.UntilLoaded("MainMenu3D", 1f));
 		Assert.Equal("TitleScreen", SecurePrefs.GetString("LoadingStageName", ""));
 	}
 
@@ -33,6 +33,6 @@ public class TitleScreenTests
 		Player.Start("TitleScreen", null);
 		Player.Key(KeyCode.Escape);
 		Assert.True(Engine.QuitRequested);
-		Assert.Null(Engine.MissingScene);
+		Assert.Equal("TitleScreen", Application.loadedLevelName);
 	}
 }
