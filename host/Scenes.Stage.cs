@@ -8,7 +8,11 @@ public static partial class Scenes
 {
 	static void GUIpanel() { StageScene.BuildGUIpanel(); }
 
-	static void Stage(string stageFile) { StageScene.BuildStage(stageFile); }
+	static void Stage(string stageFile)
+	{
+		StageScene.BuildStage(stageFile);
+		Tutorials(stageFile);
+	}
 
 	static class StageScene
 	{

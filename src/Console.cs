@@ -328,9 +328,6 @@ public class Console : MonoBehaviour
 		GUI.DragWindow (new Rect (0,0,10000,20));
 	}
 	
-	/// <summary>
-	/// The setter has no effect; visibility is changed only through the _ShowConsole field.
-	/// </summary>
 	public static bool Visible
 	{
 		get
@@ -343,7 +340,7 @@ public class Console : MonoBehaviour
 		set
 		{
 			if(instance != null)
-			{}
+				instance._ShowConsole = value;
 		}
 	}
 	
