@@ -129,6 +129,7 @@ public static class Player
 			case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
 			case "click": Click(arg); break;
 			case "show": return Show();
+			case "pause": Engine.Broadcast("OnApplicationPause", true); break;
 			default: return "unknown command: " + line + "\n";
 		}
 		return Ended ? EndReport() : "";

@@ -70,6 +70,7 @@ public class Level : MonoBehaviour
 	int m_nStageNr;
 	string m_strStageName;
 	EGameState m_eStageState;
+	bool m_bGameLoaded;
 	Drag m_CODrag;
 	MeshRenderer m_COMeshRenderer;
 	CameraStageEnter m_COCameraStageEnter;
@@ -402,10 +403,31 @@ public class Level : MonoBehaviour
 		m_COMeshRenderer.material.GetTexture("_MainTex").filterMode = filterMode;
 	}
 
+	/// <summary>
+	/// Called on application pause: a stage in play is written the way LoadGame reads it back; a
+	/// stage that has ended (or has not started yet) leaves no save pending.
+	/// </summary>
 	void SaveGame ()
 	{
-		// Marks no save pending; called on application pause.
-		SecurePrefs.SetInt ("IsSaveGame", 0);
+		if (m_eStageState != EGameState.MODE_NORMAL && m_eStageState != EGameState.PAUSE)
+		{
+			SecurePrefs.SetInt ("IsSaveGame", 0);
+			return;
+		}
+		
+		GameStatus.instance.SaveGame ();
+		CoinsManager.instance.Save ();
+		WaveManager.instance.Save ();
+		MonsterManager.instance.Save ();
+		m_COMainGemsPool.Save ();
+		TowerManager.instance.Save ();
+		GUICamera.instance.SaveGame ();
+		if (TowerBrain.instance != null)
+			TowerBrain.instance.Save ();
+		TSingleton<PowerUpManager>.singleton.SavePowerUps ();
+		
+		SecurePrefs.SetString ("SaveGameStageName", m_strStageName);
+		SecurePrefs.SetInt ("IsSaveGame", 1);
 	}
 	
 	/// <summary>
@@ -437,6 +459,9 @@ public class Level : MonoBehaviour
 		// TowerBrain is optional in a stage.
 		if (TowerBrain.instance != null)
 		TowerBrain.instance.Load ();
+		TSingleton<PowerUpManager>.singleton.LoadPowerUps ();
+		
+		m_bGameLoaded = true;
 	}
 	
 	
@@ -509,8 +534,8 @@ public class Level : MonoBehaviour
 	public void EvLoadingScreenFadeOutEnd ()
 	{
 		
-		// A pending save opens paused instead of running the stage entry camera.
-		if (SecurePrefs.GetInt ("IsSaveGame",0) == 0)
+		// A resumed save opens paused instead of running the stage entry camera.
+		if (!m_bGameLoaded)
 		{
 			StageState = EGameState.MODE_NORMAL;
 			m_COCameraStageEnter.Enable (true);

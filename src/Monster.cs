@@ -1245,6 +1245,7 @@ public class Monster : MonoBehaviour
         }
 
 		JellyPrefs.SaveObject(strMonsterName + "FlyData", m_MonsterFlyData);
+        HelperClass.SaveFloatToPrefs(m_PrivateData.m_fHitTornadoSpinSpeed, strMonsterName + "SpinSpeed");
         SecurePrefs.SetInt(strMonsterName + "SlowNum", m_vSlowData.Count);
         for (int j = 0; j < m_vSlowData.Count; j++)
         {

@@ -668,7 +668,7 @@ public class PowerUpManager : TSingleton<PowerUpManager>
 		m_bMeteorShowerEnabled = false;
 	}
 	
-	private void LoadPowerUps()
+	public void LoadPowerUps()
 	{
 		// MoneyRain
 		HelperClass.LoadFloatFromPrefs(ref m_COPowerUpMoneyRain._ActiveTime,"SaveGSMoneyRainActiveTime");
@@ -733,7 +733,7 @@ public class PowerUpManager : TSingleton<PowerUpManager>
 	/// The earthquake values are written with SecurePrefs but are not read back in LoadPowerUps.
 	/// Only power-ups whose prefab is still set get a name saved.
 	/// </summary>
-	private void SavePowerUps()
+	public void SavePowerUps()
 	{
 		// Earthquake
 		SecurePrefs.SetFloat("SaveGSEartquakeATime",m_COPowerUpEarthquake._EarthquakeActiveTime);
