@@ -129,6 +129,21 @@ public class FastRNS
 		float fU = ((nLow % SAMPLES_PER_SEGMENT) + fFrac) / SAMPLES_PER_SEGMENT;
 		return SegmentPoint(nSegment, RefineU(nSegment, nLow % SAMPLES_PER_SEGMENT, fDist - m_fDistances[nLow], fU));
 	}
+	/// <summary>
+	/// Arc length of the whole curve.
+	/// </summary>
+	internal float Length
+	{
+		get { return m_fLength; }
+	}
+
+	/// <summary>
+	/// Arc length from the start to node nIndex.
+	/// </summary>
+	internal float NodeDistance(int nIndex)
+	{
+		return m_fDistances[nIndex * SAMPLES_PER_SEGMENT];
+	}
 	#endregion
 
 	#region PRIVATE_METHODS
