@@ -12,9 +12,6 @@ using System.Collections.Generic;
 [AddComponentMenu("Scripts/Stage/Tower")]
 public class Tower : MonoBehaviour
 {
-	// Power multiplier of a twin tower that has another twin tower in its range.
-	const float TWIN_CONNECTED_POWER = 2f;
-
 	public enum ETowerType
 	{
 		TOWER_RED,
@@ -67,7 +64,6 @@ public class Tower : MonoBehaviour
 	List<MonsterManager.CMonsterDistPair> m_lMonstersHit = new List<MonsterManager.CMonsterDistPair>();
 	bool m_bSleep = true;
 	bool m_bTwinConnected = false;
-	float m_fPowerFactor = 1f;
 	#endregion
 
 	#region properties
@@ -227,21 +223,6 @@ public class Tower : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Set by TowerManager: the multiplier of the strongest general that has this tower in range.
-	/// </summary>
-	public float PowerFactor
-	{
-		get
-		{
-			return m_fPowerFactor;
-		}
-		set
-		{
-			m_fPowerFactor = value;
-		}
-	}
-
-	/// <summary>
 	/// Set by TowerManager: a twin tower with another twin tower in its range.
 	/// </summary>
 	public bool IsTwinConnected
@@ -352,14 +333,6 @@ public class Tower : MonoBehaviour
 		return null;
 	}
 
-	float GetShotPower()
-	{
-		float fPower = Power * m_fPowerFactor;
-		if (m_bTwinConnected)
-			fPower *= TWIN_CONNECTED_POWER;
-		return fPower;
-	}
-
 	bool FireBullet()
 	{
 		Monster coTarget = FindTarget();
@@ -376,7 +349,7 @@ public class Tower : MonoBehaviour
 		else
 			m_lMonstersHit.Add(new MonsterManager.CMonsterDistPair(0f, coTarget));
 
-		float fPower = GetShotPower();
+		float fPower = Power;
 		int nNumHit = 0;
 		Monster coMonster;
 		for (int i = 0; i < m_lMonstersHit.Count; i++)
@@ -410,7 +383,7 @@ public class Tower : MonoBehaviour
 	bool FireTesla()
 	{
 		MonsterManager.instance.GetMonstersInRange(ref m_lMonstersInRange, m_COTransform.position, Range);
-		float fPower = GetShotPower();
+		float fPower = Power;
 		Monster coTarget = null;
 		Monster coMonster;
 		for (int i = 0; i < m_lMonstersInRange.Count; i++)
@@ -441,7 +414,7 @@ public class Tower : MonoBehaviour
 
 		EmitFire(coTarget);
 		coTarget.EvHitByLaser();
-		if (coTarget.Hit(GetShotPower()))
+		if (coTarget.Hit(Power))
 			EvKilledMonster();
 
 		return true;

@@ -277,15 +277,13 @@ public class TowerManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Works out who reaches whom: each general strengthens the towers in its range by its power
-	/// (the strongest general counts), each twin tower is connected when another twin tower stands
-	/// in its range. With bReportGenerals each general tells JDAchievements how many towers it met.
+	/// Works out who reaches whom: each general meets the towers in its range, each twin tower is
+	/// connected when another twin tower stands in its range. With bReportGenerals each general tells JDAchievements how many towers it met.
 	/// </summary>
 	public void UpdateTowersLinks(bool bReportGenerals)
 	{
 		for (int i = 0; i < m_lTowers.Count; i++)
 		{
-			m_lTowers[i].PowerFactor = 1f;
 			m_lTowers[i].IsTwinConnected = false;
 		}
 
@@ -307,7 +305,6 @@ public class TowerManager : MonoBehaviour
 				if (coTower.TowerType == Tower.ETowerType.TOWER_GENERAL)
 				{
 					nNumMet++;
-					coOther.PowerFactor = Mathf.Max(coOther.PowerFactor, coTower.Power);
 				}
 				else if (coOther.TowerType == Tower.ETowerType.TOWER_TWIN)
 				{
