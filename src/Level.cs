@@ -541,7 +541,10 @@ public class Level : MonoBehaviour
 			m_COCameraStageEnter.Enable (true);
 		}
 		else
+		{
 			EnablePauseMenu (true);
+			GUICamera.instance.ShowPauseMenu (true);
+		}
 	}
 	
 	public void EvDlgPauseBtnResumePressed ()

@@ -32,3 +32,84 @@ public class SaveGameTests
 		Assert.Equal("none", SecurePrefs.GetString("Name", "none"));
 	}
 }
+
+public class ResumeStageTests
+{
+	static void PlayStage1_2(string prefs)
+	{
+		Player.Start("TitleScreen", prefs);
+		Player.Frame();
+		SecurePrefs.SetString("LoadingStageName", "Stage1.2");
+		Engine.LoadLevel("LoadingScreen");
+		Assert.True(Play.Until(() => Level.instance && Level.instance.StageState == Level.EGameState.MODE_NORMAL
+			&& GUILoadingScreen2.instance.ScreenState == GUILoadingScreen2.EScreenState.HIDE, 10f));
+		// The camera's entry holds the input until it ends.
+		Player.Wait(2.5f);
+	}
+
+	static void StartGameFromTheMenu(string prefs)
+	{
+		Player.Start("TitleScreen", prefs);
+		Assert.True(Play.UntilLoaded("MainMenu3D", 10f));
+		Player.Wait(1f);
+		Player.Tap("1.Start Game");
+	}
+
+	[Fact]
+	public void AStageInterruptedComesBackPausedAtTheNextStartAndPlayGoesOn()
+	{
+		string prefs = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "resume-" + System.Guid.NewGuid() + ".prefs");
+		try
+		{
+			PlayStage1_2(prefs);
+			Player.Drag("Icon Tower Red", "TowerPlace4");
+			Player.Wait(12f);
+			float fMoney = GameStatus.instance.CurrentMoney;
+			int nLife = GameStatus.instance.CurrentLife, nWave = WaveManager.instance.CurrWaveIndex;
+			int nMonsters = MonsterManager.instance.NumMonsters;
+			Assert.True(nMonsters > 0);
+			Player.Command("pause");
+
+			StartGameFromTheMenu(prefs);
+			Assert.True(Play.Until(() => Level.instance && Level.instance.StageState == Level.EGameState.PAUSE, 10f));
+			Assert.Equal("Stage1.2", Level.instance.StageName);
+			Assert.Equal(fMoney, GameStatus.instance.CurrentMoney);
+			Assert.Equal(nLife, GameStatus.instance.CurrentLife);
+			Assert.Equal(nWave, WaveManager.instance.CurrWaveIndex);
+			Assert.Equal(nMonsters, MonsterManager.instance.NumMonsters);
+			Assert.Equal("TowerPlace4", TowerManager.instance.GetTowerByPlace("TowerPlace4").TowerPlaceName);
+
+			Player.Wait(1f);
+			Player.Tap("ButtonResume");
+			Assert.True(Play.Until(() => Level.instance.StageState == Level.EGameState.MODE_NORMAL, 3f));
+			Transform monster = ((Monster)Object.FindObjectOfType(typeof(Monster))).transform;
+			Vector3 vWhere = monster.position;
+			Player.Wait(1f);
+			Assert.NotEqual(vWhere, monster.position);
+		}
+		finally { System.IO.File.Delete(prefs); }
+	}
+
+	[Fact]
+	public void AStageQuitFromItsPauseMenuIsNotResumed()
+	{
+		string prefs = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "resume-" + System.Guid.NewGuid() + ".prefs");
+		try
+		{
+			PlayStage1_2(prefs);
+			Player.Command("pause");
+			Assert.Equal(1, SecurePrefs.GetInt("IsSaveGame", 0));
+			Player.Tap("ButtonPause");
+			Player.Wait(1f);
+			Player.Tap("ButtonQuit");
+			Player.Wait(1f);
+			Player.Tap("YES");
+			Assert.True(Play.UntilLoaded("Planeta", 5f));
+			Player.Command("pause");
+
+			StartGameFromTheMenu(prefs);
+			Assert.True(Play.UntilLoaded("Planeta", 5f));
+		}
+		finally { System.IO.File.Delete(prefs); }
+	}
+}
