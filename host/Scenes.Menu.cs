@@ -430,7 +430,11 @@ public static partial class Scenes
 				sprite.tag = "PlanetIcon";
 				sprite.AddComponent<SphereCollider>().radius = 0.45f;
 				MenuAnimation(sprite, MenuClip("IconPopUp", 0.6f));
-				sprite.AddComponent<GUICtrlAnim>().enabled = false;
+				// The pop-up holds until the stage selector calls it up (Delay = 0) or gives it a delay
+				// of its own, so unlocked icons pop one after another.
+				GUICtrlAnim popUp = sprite.AddComponent<GUICtrlAnim>();
+				popUp.Delay = float.MaxValue;
+				popUp.enabled = false;
 				sprite.AddComponent<StageSelIcon>();
 			}
 			return root;

@@ -263,6 +263,7 @@ public static partial class Scenes
 			general._ButtonOk = goOk.GetComponent<MeshRenderer>();
 			general._AnimGeneral = Anim(goTalker, Clip("GuiGenTalk", 1f, WrapMode.Loop, null), Clip("GuiGenWow", 1f, WrapMode.Once, null));
 			general._TextScaleInOut = goGeneralText.AddComponent<DialogScaleInOut>();
+			general._Buttons = new Collider[0];
 			FadeInOut(general, 0.3f);
 
 			// Help pages of new monsters (opened by the new monster button).
@@ -274,6 +275,7 @@ public static partial class Scenes
 			tutorial._HelpImages = goHelpImages;
 			tutorial._Tutorial = new DialogTutorial.TutorialData[0];
 			tutorial._Buttons = new[] { bEkran.collider };
+			HelpImages(tutorial);
 			FadeInOut(tutorial, 0.3f);
 
 			// Count-down of the timed bonus stages.
@@ -691,15 +693,17 @@ public static partial class Scenes
 			coins._CoinValue = 10f;
 			coins._CoinMaxValue = 100f;
 
-			// Waves: red monsters, blue ones (one carries a power-up), then the boss.
+			// Waves: red monsters, blue ones, then the boss; monsters of the first two carry
+			// power-ups. The monsters are named by colour and kind as the game's are (the bot picks
+			// its towers by these names), and the boss wave names its kind of monster too.
 			GameObject goWaves = Obj("WaveManager");
-			GameObject red = MonsterPrefab("Monster Red", Monster.EMonsterType.MONSTER_RED, 0, FxManager.EFxId.MONSTER_RED_DIE, false);
-			GameObject blue = MonsterPrefab("Monster Blue", Monster.EMonsterType.MONSTER_BLUE, 4, FxManager.EFxId.MONSTER_BLUE_DIE, false);
-			GameObject boss = MonsterPrefab("Monster Boss", Monster.EMonsterType.MONSTER_RED, 0, FxManager.EFxId.RED_BIG_DADDY_DIE, true);
-			WaveObj(goWaves, "Wave1", red, null, 3, 6f);
+			GameObject red = MonsterPrefab("Monster Red Normal", Monster.EMonsterType.MONSTER_RED, 0, FxManager.EFxId.MONSTER_RED_DIE, false);
+			GameObject blue = MonsterPrefab("Monster Blue Normal", Monster.EMonsterType.MONSTER_BLUE, 4, FxManager.EFxId.MONSTER_BLUE_DIE, false);
+			GameObject boss = MonsterPrefab("Monster Red Boss", Monster.EMonsterType.MONSTER_RED, 0, FxManager.EFxId.RED_BIG_DADDY_DIE, true);
+			Wave wave1 = WaveObj(goWaves, "Wave1", red, null, 3, 6f);
 			Wave wave2 = WaveObj(goWaves, "Wave2", blue, null, 3, 5f);
-			wave2._PowerUps = new[] { PowerUpPrefab() };
-			WaveObj(goWaves, "Wave3", null, boss, 0, 5f);
+			CarryPowerUps(nStageNr, wave1, wave2);
+			WaveObj(goWaves, "Wave3", red, boss, 0, 5f);
 			goWaves.AddComponent<WaveManager>();
 
 			GameObject goSounds = Obj("SoundManager");
@@ -869,24 +873,197 @@ public static partial class Scenes
 				return go;
 			});
 		}
+		#endregion
 
-		static GameObject PowerUpPrefab()
+		#region power-ups
+		// The stage where each power-up first comes (its Jellypedia entry is unlocked there): a
+		// stage's monsters carry those met up to it. The money rain rides on every stage.
+		static readonly KeyValuePair<int, PowerUpStage.EPowerUp>[] POWER_UPS_MET =
+		{
+			new KeyValuePair<int, PowerUpStage.EPowerUp>(21, PowerUpStage.EPowerUp.EARTHQUAKE),
+			new KeyValuePair<int, PowerUpStage.EPowerUp>(22, PowerUpStage.EPowerUp.UPGRADE_ALL_TOWERS),
+			new KeyValuePair<int, PowerUpStage.EPowerUp>(23, PowerUpStage.EPowerUp.METEOR_SHOWER),
+			new KeyValuePair<int, PowerUpStage.EPowerUp>(41, PowerUpStage.EPowerUp.TORNADO),
+			new KeyValuePair<int, PowerUpStage.EPowerUp>(41, PowerUpStage.EPowerUp.SLOW_CLOUD),
+			new KeyValuePair<int, PowerUpStage.EPowerUp>(51, PowerUpStage.EPowerUp.MONSTER_CRASHER),
+			new KeyValuePair<int, PowerUpStage.EPowerUp>(61, PowerUpStage.EPowerUp.STORM_CLOUD),
+		};
+
+		/// <summary>
+		/// Pickups for the monsters of the first two waves: the newest power-ups the stage has met,
+		/// three on the first wave and two more beside the money rain on the second. The bonus and
+		/// tower stages (numbers from 70) hand out their own.
+		/// </summary>
+		static void CarryPowerUps(int nStageNr, Wave first, Wave second)
+		{
+			List<GameObject> carried = new List<GameObject>();
+			for (int i = POWER_UPS_MET.Length - 1; i >= 0 && carried.Count < 5 && nStageNr < 70; i--)
+				if (POWER_UPS_MET[i].Key <= nStageNr)
+					carried.Add(PowerUpPrefab(POWER_UPS_MET[i].Value));
+			int nFirst = Mathf.Min(3, carried.Count);
+			first._PowerUps = carried.GetRange(0, nFirst).ToArray();
+			carried.RemoveRange(0, nFirst);
+			carried.Insert(0, PowerUpPrefab(PowerUpStage.EPowerUp.MONEY_RAIN));
+			second._PowerUps = carried.ToArray();
+		}
+
+		/// <summary>
+		/// A pickup of the kind, as a killed monster drops it: tappable on the pickups layer, it
+		/// drifts down the stage after landing and is lost past the bottom of the screen.
+		/// </summary>
+		public static GameObject PowerUpPrefab(PowerUpStage.EPowerUp eKind)
 		{
 			return Engine.Prefab(() =>
 			{
-				GameObject go = Mesh("PowerUp MoneyRain", null, Vector3.zero, true);
+				GameObject go = Mesh("PowerUp", null, Vector3.zero, true);
 				go.layer = LAYER_PICKUPS;
 				go.tag = "PowerUp";
 				go.GetComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.5f);
-				PowerUpMoneyRain p = go.AddComponent<PowerUpMoneyRain>();
-				p._SpriteId = 40;
+				PowerUpStage p;
+				switch (eKind)
+				{
+					case PowerUpStage.EPowerUp.EARTHQUAKE:
+						p = go.AddComponent<PowerUpEarthquake>();
+						((PowerUpEarthquake)p)._PowerUpData = new PowerUpEarthquake.PowerUpDataEarthquake
+							{ _EarthquakeActiveTime = 2f, _EarthquakeAmplitude = 0.1f, _EarthquakePower = 6f };
+						break;
+					case PowerUpStage.EPowerUp.MONEY_RAIN:
+						p = go.AddComponent<PowerUpMoneyRain>();
+						((PowerUpMoneyRain)p)._PowerUpData = new PowerUpMoneyRain.PowerUpDataMoneyRain { _NumCoins = 3f, _ActiveTime = 2f, _WholeStage = true };
+						break;
+					case PowerUpStage.EPowerUp.UPGRADE_ALL_TOWERS:
+						p = go.AddComponent<PowerUpUpgradeAllTowers>();
+						break;
+					case PowerUpStage.EPowerUp.METEOR_SHOWER:
+						p = go.AddComponent<PowerUpMeteorShower>();
+						((PowerUpMeteorShower)p)._PowerUpData = new PowerUpMeteorShower.PowerUpDataMeteorShower
+							{ _Meteor = MeteorPrefab(), _NumMeteors = 4f, _ActiveTime = 2f, _ShootRange = 0.4f };
+						break;
+					case PowerUpStage.EPowerUp.SLOW_CLOUD:
+						p = go.AddComponent<PowerUpSlowCloud>();
+						((PowerUpSlowCloud)p)._PowerUpData = new PowerUpSlowCloud.PowerUpDataSlowClound { _SlowCloud = SlowCloudPrefab() };
+						break;
+					case PowerUpStage.EPowerUp.STORM_CLOUD:
+						p = go.AddComponent<PowerUpStormCloud>();
+						((PowerUpStormCloud)p)._PowerUpData = new PowerUpStormCloud.PowerUpDataStormClound { _StormCloud = StormCloudPrefab() };
+						break;
+					case PowerUpStage.EPowerUp.MONSTER_CRASHER:
+						// Its path is the carrier's, set when the monster drops it.
+						p = go.AddComponent<PowerUpMonsterCrasher>();
+						((PowerUpMonsterCrasher)p)._PowerUpData = new PowerUpMonsterCrasher.PowerUpDataMonsterCrasher { _MonsterCrasher = MonsterCrasherPrefab() };
+						break;
+					default:
+						p = go.AddComponent<PowerUpTornado>();
+						((PowerUpTornado)p)._PowerUpData = new PowerUpTornado.PowerUpDataTornado { _Tornado = TornadoPrefab() };
+						break;
+				}
+				go.name = "PowerUp " + p.GetType().Name.Substring("PowerUp".Length);
+				p._SpriteId = 40 + (int)eKind - 1;
 				p.FlyAmplitude = 0.3f;
-				p._PowerUpData = new PowerUpMoneyRain.PowerUpDataMoneyRain { _NumCoins = 3f, _ActiveTime = 2f, _WholeStage = true };
+				p.FallDist = 0.5f;
 				ScaleObjToZero toZero = go.GetComponent<ScaleObjToZero>();
 				toZero.ScaleTime = 0.5f;
 				toZero.ScaleSprite = true;
 				return go;
 			});
+		}
+
+		/// <summary>The shower's meteor, as Resources holds it for a saved shower.</summary>
+		static GameObject MeteorPrefab()
+		{
+			GameObject flames = ParticlePrefab("Fx Meteor Flames");
+			return Resource(Engine.Prefab(() =>
+			{
+				GameObject go = Mesh("Meteor", null, Vector3.zero);
+				PowerUpMeteor m = go.AddComponent<PowerUpMeteor>();
+				m._FlyTime = 0.5f;
+				m._FxFlames = flames;
+				m._MeteorRange = 0.6f;
+				m._MeteorPower = 8f;
+				m._FadeTime = 0.5f;
+				return go;
+			}));
+		}
+
+		/// <summary>The slow cloud: the manager reads its slow from it; its first child is the icon.</summary>
+		static GameObject SlowCloudPrefab()
+		{
+			return Resource(Engine.Prefab(() =>
+			{
+				GameObject go = Mesh("Slow Cloud", null, Vector3.zero);
+				Obj("Icon", go).AddComponent<ParticleEmitter>().emit = false;
+				SphereCollider sc = go.AddComponent<SphereCollider>();
+				sc.isTrigger = true;
+				sc.radius = 1f;
+				SlowCloud s = go.AddComponent<SlowCloud>();
+				s._ActiveTime = 6f;
+				s._SlowValue = 0.5f;
+				s._SlowValueActiveTime = 3f;
+				return go;
+			}));
+		}
+
+		/// <summary>The storm cloud: flies in, strikes, and its finish animation ends it.</summary>
+		static GameObject StormCloudPrefab()
+		{
+			return Resource(Engine.Prefab(() =>
+			{
+				GameObject go = Mesh("Storm Cloud", null, Vector3.zero);
+				Sfx(go, "SfxThunder");
+				GameObject goLightning = Obj("Lightning", go, new Vector3(0f, -0.5f, 0f));
+				ParticleEmitter lightning = goLightning.AddComponent<ParticleEmitter>();
+				lightning.emit = false;
+				StormCloud s = go.AddComponent<StormCloud>();
+				s._ActiveTime = 4f;
+				s._StormPower = 6f;
+				s._BSRadius = 0.8f;
+				s._TimeBtwLightnings = 0.5f;
+				s._TimeAnimShowing = 0.5f;
+				s._AnimShowing = Linear();
+				s._FxStorm = lightning;
+				Anim(go, Clip("StormCloudFinish", 0.5f, WrapMode.Once, "EvEndAnimation"));
+				return go;
+			}));
+		}
+
+		/// <summary>The tornado: throws the monsters it meets, and its finish animation ends it.</summary>
+		static GameObject TornadoPrefab()
+		{
+			return Resource(Engine.Prefab(() =>
+			{
+				GameObject go = Mesh("Tornado", null, Vector3.zero);
+				Tornado t = go.AddComponent<Tornado>();
+				t._ActiveTime = 4f;
+				t._BSRadius = 0.5f;
+				Anim(go, Clip("TornadoFinish", 0.5f, WrapMode.Once, "EvEndAnimation"));
+				return go;
+			}));
+		}
+
+		/// <summary>The monster crasher: rolls back along a path; its "Dead" clip holds its last frame.</summary>
+		static GameObject MonsterCrasherPrefab()
+		{
+			return Resource(Engine.Prefab(() =>
+			{
+				GameObject go = Mesh("Monster Crasher", null, Vector3.zero);
+				AudioSource rolling = go.AddComponent<AudioSource>();
+				rolling.clip = Sound("SfxCrasher", 2f);
+				rolling.loop = true;
+				MonsterCrasher c = go.AddComponent<MonsterCrasher>();
+				c._SplineSpeed = 150f;
+				c._BSRange = 0.3f;
+				c._Health = 30f;
+				Animation a = Anim(go, Clip("Roll", 1f, WrapMode.Loop, null), Clip("Dead", 0.5f, WrapMode.ClampForever, null));
+				a.playAutomatically = true;
+				return go;
+			}));
+		}
+
+		/// <summary>Puts a prefab where Resources.Load finds it by its name, as a saved power-up does.</summary>
+		static GameObject Resource(GameObject prefab)
+		{
+			Engine.AddResource(prefab.name, prefab);
+			return prefab;
 		}
 		#endregion
 	}

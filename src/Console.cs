@@ -393,15 +393,12 @@ public class Console : MonoBehaviour
 			SecurePrefs.SetInt("NumBeforeReturn", JellyBot2.instance.NumTriesBeforeReturn);
 	}
 	/// <summary>
-	/// The saved flag immediately overwrites the true set just above, and the button caption is not
-	/// updated to match it.
+	/// The bot button's caption follows the saved flag.
 	/// </summary>
 	public void LoadBotData()
 	{
-		enableBot.text = "Disable Bot";
-		_EnableBot = true;
-		
 		_EnableBot = Convert.ToBoolean(SecurePrefs.GetInt("_EnableBot", 0));
+		enableBot.text = _EnableBot ? "Disable Bot" : "Enable Bot";
 		_GodMode = Convert.ToBoolean(SecurePrefs.GetInt("_GodMode", 0));
 		GodMode= _GodMode;
 		_CasualMode = Convert.ToBoolean(SecurePrefs.GetInt("_CasualMode", 0));

@@ -385,11 +385,15 @@ public class Gem : MonoBehaviour
             if (m_fTimer <= 0.0f)
             {
                 m_fTimer = 0.0f;
-                m_eGemState = EGemState.HIDE;
+                // Scaled in, the gem lies free for a tap to send it back to the pool.
+                m_eGemState = EGemState.FREE;
+                SphereCollider COCollider = gameObject.AddComponent<SphereCollider>();
+                COCollider.isTrigger = true;
+                COCollider.radius = BSRadius;
             }
 
             // When the timer ends it is clamped to zero first, so the last tick sets the scale to
-            // exactly m_fBasicScale before the state becomes HIDE.
+            // exactly m_fBasicScale before the state becomes FREE.
             Scale = (1.0f - m_fTimer / m_fTimeScaleIn) * m_fBasicScale;
             m_COTransform.localScale = new Vector3(Scale, Scale, Scale);
         }
@@ -519,8 +523,8 @@ public class Gem : MonoBehaviour
         m_COGemLikeCoin.Activate(coBoss);
 
 
-        // The timer starts at the scale-in time, so the coin flight lasts 0.4 s before the gem
-        // hides.
+        // The timer starts at the scale-in time, so the gem scales in over 0.4 s before it lies
+        // free.
         m_fTimer = m_fTimeScaleIn;
 
         m_COMeshRenderer.enabled = true;

@@ -407,7 +407,7 @@ public class JellyBot2 : MonoBehaviour {
 		//--------------------------------------
 		public override float GetActionCost() {
 			Tower coTower = TowerManager.instance.GetTowerByPlace(m_strPlaceName);
-			return coTower.UpgradeCost;
+			return coTower != null ? coTower.UpgradeCost : 0f;
 		}
 	}
 	//==================================================================
@@ -826,12 +826,13 @@ public class JellyBot2 : MonoBehaviour {
 				//==========================
 				UpdateNextCurrentWave();
 				//-------------
-				while (m_vWavesDestroid.Contains(coWave.WaveID + 1)) {
+				int nWaveID = coWave.WaveID;
+				while (m_vWavesDestroid.Contains(nWaveID + 1)) {
 					SaveBotActions();
 					UpdateNextCurrentWave();
-					coWave.WaveID++;
+					nWaveID++;
 					
-					m_vWavesDestroid.Remove(coWave.WaveID);
+					m_vWavesDestroid.Remove(nWaveID);
 				}
 				//===============================================================
 				if (Console.SellWeakestTower) {

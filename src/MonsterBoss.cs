@@ -125,11 +125,11 @@ public class MonsterBoss : Monster {
 			) {
 				GemTaken coGemTaken = new GemTaken(this,gem,pool);
 				m_vGemsTaken.Add( coGemTaken );
-				// Only the first grab from walking starts the pause and fixes the pool; later
-				// grabs keep the pool set by that first one.
+				// Every grab restarts the pause; only the first, from walking, fixes the pool, and
+				// later grabs keep the pool set by that first one.
+				m_PrivateData.m_fTimer				= TimeBtwEating;
 				if( m_PrivateData.m_eMonsterState == EMonsterState.MOVING ) {
 					m_PrivateData.m_eMonsterState		= EMonsterState.TAKING_GEM;
-					m_PrivateData.m_fTimer				= TimeBtwEating;
 					m_COCurrGemsPool					= pool;
 				}
 				return true;

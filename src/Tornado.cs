@@ -120,8 +120,8 @@ public class Tornado : MonoBehaviour
 		}
 
 		m_vDestPos += (m_vDeltaAccelerometr * (_AccelerometrSpeed * LogicManager.deltaTime));
-		// Kept on the screen: the right-bottom bound is the smaller x and z.
-		m_vDestPos.x = Mathf.Clamp(m_vDestPos.x, m_vRightBottomLevelBound.x, m_vLeftTopLevelBound.x);
+		// Kept on the screen: x from the left bound to the right one, z from the bottom to the top.
+		m_vDestPos.x = Mathf.Clamp(m_vDestPos.x, m_vLeftTopLevelBound.x, m_vRightBottomLevelBound.x);
 		m_vDestPos.z = Mathf.Clamp(m_vDestPos.z, m_vRightBottomLevelBound.z, m_vLeftTopLevelBound.z);
 	}
 

@@ -73,12 +73,13 @@ public class TutorialGeneral : TTutorial
 		GUIMenuTowerSelect.instance.Locked = true;
 		// Bloquear la emisión de monstruos		
 		WaveManager.instance.WaitEmitingMonsters(0, true);
+		GUICamera.instance.ShowDialogGeneral(true, _TutorialData[0]._ThingsToDo[0], DialogGeneral.EMessageType.MESSAGE);
     }
 	
     public void EvEndMessageShow()
     {
-        // Page 0 is shown by someone else; this advances on each closed message and, past the last
-        // page, shows nothing more.
+        // Page 0 is shown when the camera's entry ends; this advances on each closed message and,
+        // past the last page, shows nothing more.
         m_nInitTutPage++;
         if (m_nInitTutPage < _TutorialData[0]._ThingsToDo.Length)
         {
@@ -92,7 +93,7 @@ public class TutorialGeneral : TTutorial
 		// success message.
 		if(m_bWaitForTowerDrop && WaveManager.instance.CurrWaveIndex == 0)
 		{
-			GUICamera.instance.ShowDialogGeneral(false, _TutorialData[0]._ToDoSuccess, DialogGeneral.EMessageType.TASK_COMPLETED);
+			GUICamera.instance.ShowDialogGeneral(true, _TutorialData[0]._ToDoSuccess, DialogGeneral.EMessageType.TASK_COMPLETED);
 			WaveManager.instance.WaitEmitingMonsters(0, false);
 			m_bWaitForTowerDrop = false;
 		}

@@ -72,6 +72,7 @@ public class TutorialLaser : TTutorial
 		GUIMenuTowerSelect.instance.Locked = true;
 		// Bloquear la emisión de monstruos		
 		WaveManager.instance.WaitEmitingMonsters(0, true);
+		GUICamera.instance.ShowDialogGeneral(true, _TutorialData[0]._ThingsToDo[0], DialogGeneral.EMessageType.MESSAGE);
     }
 	
     public void EvEndMessageShow()
@@ -91,7 +92,7 @@ public class TutorialLaser : TTutorial
 		// touching emission.
 		if(m_bWaitForTowerDrop && WaveManager.instance.CurrWaveIndex == 0)
 		{
-			GUICamera.instance.ShowDialogGeneral(false, _TutorialData[0]._ToDoSuccess, DialogGeneral.EMessageType.TASK_COMPLETED);
+			GUICamera.instance.ShowDialogGeneral(true, _TutorialData[0]._ToDoSuccess, DialogGeneral.EMessageType.TASK_COMPLETED);
 			WaveManager.instance.WaitEmitingMonsters(0, false);
 			m_bWaitForTowerDrop = false;
 		}

@@ -66,9 +66,10 @@ public class TutorialTesla : TTutorial
 
 	public void EvCameraZoomOutEnd()
 	{
-		// Locks tower selection and holds wave 0 when the camera zoom-out ends.
+		// Locks tower selection, holds wave 0 and shows the first page when the camera zoom-out ends.
 		GUIMenuTowerSelect.instance.Locked = true;
 		WaveManager.instance.WaitEmitingMonsters(0,true);
+		GUICamera.instance.ShowDialogGeneral(true,_TutorialData[0]._ThingsToDo[0],DialogGeneral.EMessageType.MESSAGE);
 	}
 
 	public void EvEndMessageShow()
@@ -87,7 +88,7 @@ public class TutorialTesla : TTutorial
 		// below.
 		if(m_bWaitForTowerDrop && WaveManager.instance.CurrWaveIndex == 0)
 		{
-			GUICamera.instance.ShowDialogGeneral(false,_TutorialData[0]._ToDoSuccess,DialogGeneral.EMessageType.TASK_COMPLETED);
+			GUICamera.instance.ShowDialogGeneral(true,_TutorialData[0]._ToDoSuccess,DialogGeneral.EMessageType.TASK_COMPLETED);
 			WaveManager.instance.WaitEmitingMonsters(0,false);
 			m_bWaitForTowerDrop = false;
 		}

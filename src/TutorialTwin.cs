@@ -68,6 +68,7 @@ public class TutorialTwin : TTutorial
 	{
 		GUIMenuTowerSelect.instance.Locked = true;
 		WaveManager.instance.WaitEmitingMonsters(0,true);
+		GUICamera.instance.ShowDialogGeneral(true,_TutorialData[0]._ThingsToDo[0],DialogGeneral.EMessageType.MESSAGE);
 	}
 	
 	public void EvEndMessageShow()
@@ -86,7 +87,7 @@ public class TutorialTwin : TTutorial
 		// below.
 		if(m_bWaitForTowerDrop && WaveManager.instance.CurrWaveIndex == 0)
 		{
-			GUICamera.instance.ShowDialogGeneral(false,_TutorialData[0]._ToDoSuccess,DialogGeneral.EMessageType.TASK_COMPLETED);
+			GUICamera.instance.ShowDialogGeneral(true,_TutorialData[0]._ToDoSuccess,DialogGeneral.EMessageType.TASK_COMPLETED);
 			WaveManager.instance.WaitEmitingMonsters(0,false);
 			m_bWaitForTowerDrop = false;
 		}
