@@ -150,16 +150,11 @@ public class JDAchievements : MonoBehaviour
 				AwardAchievement( "JD_S05" );
 	}
 
-	/// <summary>
-	/// Bypasses AwardAchievement, so EventAchievementAwarded is not raised for JD_M03.
-	/// </summary>
 	public void EvTwinTowerBuilded()
 	{
 		if (!m_vAchievements["JD_M03"] && TowerManager.instance.CheckAchiveTwinTowersConnected() )
 		{
-			m_vAchievements["JD_M03"] = true;
-			SecurePrefs.SetInt("JD_M03", 1);
-			JDGameCenter.UnlockAchievement( "JD_M03" );
+			AwardAchievement( "JD_M03" );
 		}
 	}
 	

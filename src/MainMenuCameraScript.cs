@@ -107,11 +107,6 @@ public class MainMenuCameraScript : MonoBehaviour
 			}
 		}
 		
-		// These run after the unlock ladder, so HiScore and Achievements end up hidden on every
-		// platform whatever the counter says.
-		_BtnHiScore.SetActiveRecursively(false);
-		_BtnAchievements.SetActiveRecursively(false);
-		
 		/***********TUTAJ PACHAM CO WYSWIETLAC NA WYBRANEJ PLATFORMIE*************/
 		if(Application.platform == RuntimePlatform.OSXPlayer)
 		{

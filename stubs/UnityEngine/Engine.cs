@@ -46,6 +46,7 @@ namespace UnityEngine
 			s_nDefer = 0; s_bBuildingPrefab = false; s_GUIClicked = null;
 			MissingScene = null; QuitRequested = false; OpenedURLs.Clear(); Log.Clear(); Errors.Clear();
 			Time.Reset(); Input.Reset(); PlayerPrefs.Reset(null);
+			Random.seed = 1;
 			Application.loadedLevelName = "";
 			Screen.width = 480; Screen.height = 320;
 		}

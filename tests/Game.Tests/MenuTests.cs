@@ -66,18 +66,19 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void ShownButtonsFollowTheUnlockKeysVisitByVisit()
+	public void ShownButtonsFollowTheUnlockKeysVisitByVisitAndHiScoreAndAchievementsOpenTheDashboard()
 	{
 		ToMenu(("CompletedTut1", 1));
-		// Finishing Stage1.1 unlocks both; More Games waits for the visit after next.
+		// Finishing Stage1.1 unlocks both; HiScore shows from the next visit, More Games from the
+		// one after.
 		SecurePrefs.SetInt("UnlockBtnHiScore", 1);
 		SecurePrefs.SetInt("UnlockBtnMoreGames", 1);
-		List<bool> moreGames = new List<bool>();
+		List<bool> hiScore = new List<bool>(), achievements = new List<bool>(), moreGames = new List<bool>();
 		for (int visit = 1; ; visit++)
 		{
+			hiScore.Add(GameObject.Find("2.HiScore") != null);
+			achievements.Add(GameObject.Find("8. Achievements") != null);
 			moreGames.Add(GameObject.Find("5.More Games") != null);
-			Assert.Null(GameObject.Find("2.HiScore"));
-			Assert.Null(GameObject.Find("8. Achievements"));
 			Assert.NotNull(GameObject.Find("9.Exit (Mac)"));
 			if (visit == 3) break;
 			Player.Tap("7.GameProgress");
@@ -87,7 +88,16 @@ public class MenuTests
 			Assert.True(Play.UntilLoaded("MainMenu3D", 4f));
 			Player.Wait(2f);
 		}
+		Assert.Equal(new[] { false, true, true }, hiScore);
+		Assert.Equal(new[] { false, true, true }, achievements);
 		Assert.Equal(new[] { false, false, true }, moreGames);
+
+		GameCenterBinding.DashboardCalls.Clear();
+		Player.Tap("2.HiScore");
+		Player.Wait(0.5f);
+		Player.Tap("8. Achievements");
+		Player.Wait(0.5f);
+		Assert.Equal(new[] { "showLeaderboardWithTimeScope AllTime", "showAchievements" }, GameCenterBinding.DashboardCalls);
 	}
 
 	[Fact]
