@@ -91,11 +91,16 @@ public class ResumeStageTests
 	}
 
 	[Fact]
-	public void AStageQuitFromItsPauseMenuIsNotResumed()
+	public void AStageThatEndedOrWasQuitFromItsPauseMenuIsNotResumed()
 	{
 		string prefs = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "resume-" + System.Guid.NewGuid() + ".prefs");
 		try
 		{
+			PlayStage1_2(prefs);
+			Assert.True(Play.Until(() => Level.instance.StageState == Level.EGameState.END_GAME, 120f));
+			Player.Command("pause");
+			Assert.Equal(0, SecurePrefs.GetInt("IsSaveGame", 0));
+
 			PlayStage1_2(prefs);
 			Player.Command("pause");
 			Assert.Equal(1, SecurePrefs.GetInt("IsSaveGame", 0));
