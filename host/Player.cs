@@ -128,6 +128,11 @@ public static class Player
 				break;
 			case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
 			case "click": Click(arg); break;
+			case "type":
+				string[] ot = arg.Split(new[] { " => " }, StringSplitOptions.None);
+				Engine.TypeGUI(ot[0], ot[1]);
+				Frame();
+				break;
 			case "show": return Show();
 			case "pause": Engine.Broadcast("OnApplicationPause", true); break;
 			default: return "unknown command: " + line + "\n";
@@ -158,6 +163,7 @@ public static class Player
 			if (g.enabled && g.color.a > 0f)
 				sb.AppendLine("image " + g.name + " " + (g.texture != null ? g.texture.name : "-") + " alpha " + g.color.a.ToString("0.00", CultureInfo.InvariantCulture));
 		}
+		foreach (string control in Engine.GUIShown) sb.AppendLine("gui " + control);
 		foreach (Object o in Object.FindObjectsOfType(typeof(TextMesh)))
 		{
 			TextMesh t = (TextMesh)o;

@@ -117,6 +117,8 @@ public static partial class Scenes
 		// The camera comes first: its Update must see Escape before help or credits release the menu.
 		Camera camera = OrthoCamera("Main Camera");
 		MainMenuCameraScript menu = camera.gameObject.AddComponent<MainMenuCameraScript>();
+		// The debug console, which the HiScore button shows and hides.
+		Obj("Console").AddComponent<Console>()._ShowConsole = false;
 		menu.Speed = 0.05f;
 		menu._AnimMove = AnimationCurve.EaseInOut(0f, 0f, 1f, 1f);
 

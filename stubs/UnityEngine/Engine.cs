@@ -18,7 +18,11 @@ namespace UnityEngine
 		internal static List<KeyValuePair<string, AsyncOperation>> s_PendingLoads = new List<KeyValuePair<string, AsyncOperation>>();
 		internal static int s_nDefer;
 		internal static bool s_bBuildingPrefab;
-		internal static string s_GUIClicked;
+		internal static string s_GUIClicked, s_GUITypedOver, s_GUITyped;
+		internal static bool s_bGUITypeNext;
+		internal static List<string> s_GUIShown = new List<string>();
+		/// <summary>The texts of the OnGUI controls drawn in the last frame.</summary>
+		public static List<string> GUIShown = new List<string>();
 
 		internal class InvokeItem
 		{
@@ -43,7 +47,7 @@ namespace UnityEngine
 			foreach (GameObject go in s_Objects.ToArray()) DestroyNow(go);
 			s_Objects.Clear(); s_Destroys.Clear(); s_DelayedDestroys.Clear(); s_AwakeQueue.Clear();
 			s_Coroutines.Clear(); s_Invokes.Clear(); s_PendingLoads.Clear();
-			s_nDefer = 0; s_bBuildingPrefab = false; s_GUIClicked = null;
+			s_nDefer = 0; s_bBuildingPrefab = false; s_GUIClicked = s_GUITypedOver = null; GUIShown = new List<string>();
 			MissingScene = null; QuitRequested = false; OpenedURLs.Clear(); Log.Clear(); Errors.Clear();
 			Time.Reset(); Input.Reset(); PlayerPrefs.Reset(null);
 			Random.seed = 1;
@@ -263,7 +267,9 @@ namespace UnityEngine
 				foreach (Component c in go.m_Components.ToArray())
 					if (c && !(c is MonoBehaviour) && (!(c is Behaviour b) || b.enabled)) c.EngineUpdate();
 			}
+			s_GUIShown = new List<string>();
 			foreach (MonoBehaviour b in LiveBehaviours()) if (b.IsLive && b.m_bStarted) Call(b, "OnGUI");
+			GUIShown = s_GUIShown;
 			EndFrame();
 		}
 
@@ -296,7 +302,8 @@ namespace UnityEngine
 				LoadNow(kv.Key, kv.Value.m_bAdditive);
 				kv.Value.isDone = true;
 			}
-			s_GUIClicked = null;
+			s_GUIClicked = s_GUITypedOver = null;
+			s_bGUITypeNext = false;
 			Input.EndFrame();
 		}
 
@@ -351,6 +358,8 @@ namespace UnityEngine
 
 		/// <summary>Clicks the OnGUI control showing this text during the next frame.</summary>
 		public static void ClickGUI(string text) { s_GUIClicked = text; }
+		/// <summary>Types text into the OnGUI text field that follows the label with this text, during the next frame.</summary>
+		public static void TypeGUI(string label, string typed) { s_GUITypedOver = label; s_GUITyped = typed; }
 	}
 
 	public sealed class AsyncOperation : YieldInstruction

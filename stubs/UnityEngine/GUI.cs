@@ -32,6 +32,7 @@ namespace UnityEngine
 		/// <summary>Whether the host or a test clicked the control showing this text this frame; a click is used once.</summary>
 		internal static bool Clicked(string text)
 		{
+			Engine.s_GUIShown.Add(text);
 			if (text == null || Engine.s_GUIClicked != text) return false;
 			Engine.s_GUIClicked = null;
 			return true;
@@ -42,14 +43,30 @@ namespace UnityEngine
 	{
 		public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, string text, params GUILayoutOption[] options)
 		{
+			Engine.s_GUIShown.Add(text);
 			func(id);
 			return screenRect;
 		}
 
-		public static void Label(string text, params GUILayoutOption[] options) { }
+		public static void Label(string text, params GUILayoutOption[] options)
+		{
+			Engine.s_GUIShown.Add(text);
+			if (Engine.s_GUITypedOver == text) Engine.s_bGUITypeNext = true;
+		}
 		public static bool Button(GUIContent content, params GUILayoutOption[] options) { return GUI.Clicked(content.text); }
 		public static bool Toggle(bool value, GUIContent content, params GUILayoutOption[] options) { return GUI.Clicked(content.text) ? !value : value; }
-		public static string TextArea(string text, params GUILayoutOption[] options) { return text; }
+		/// <summary>Keeps its text, unless the host or a test typed into the field after that label this frame.</summary>
+		public static string TextArea(string text, params GUILayoutOption[] options)
+		{
+			if (Engine.s_bGUITypeNext)
+			{
+				text = Engine.s_GUITyped;
+				Engine.s_bGUITypeNext = false;
+				Engine.s_GUITypedOver = null;
+			}
+			Engine.s_GUIShown.Add(text);
+			return text;
+		}
 		public static void Space(float pixels) { }
 		public static void BeginHorizontal(params GUILayoutOption[] options) { }
 		public static void EndHorizontal() { }

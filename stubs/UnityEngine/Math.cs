@@ -783,7 +783,7 @@ namespace UnityEngine
 	[Serializable]
 	public class AnimationCurve
 	{
-		Keyframe[] m_Keys;
+		[SerializeField] Keyframe[] m_Keys;
 
 		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 		public AnimationCurve() { m_Keys = new Keyframe[0]; }

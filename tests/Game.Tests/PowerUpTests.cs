@@ -89,10 +89,15 @@ public class PowerUpTests : System.IDisposable
 		return null;
 	}
 
-	/// <summary>Drags the button holding the power-up onto the stage and lets it go there.</summary>
+	/// <summary>Drags the button holding the power-up onto the stage and lets it go there. A coin
+	/// or pickup lying under the button takes the press first, so it is tapped away before.</summary>
 	static void Use(PowerUpStage.EPowerUp eKind, Vector3 world)
 	{
-		Player.Drag(Button(eKind).name, At(world));
+		string button = Button(eKind).name;
+		Vector3 p = Player.ScreenPoint(button);
+		for (int i = 0; i < 10 && Physics.RaycastAll(Camera.main.ScreenPointToRay(p), Mathf.Infinity, 1 << 13).Length > 0; i++)
+			Player.Tap(button);
+		Player.Drag(button, At(world));
 	}
 
 	static List<Monster> Monsters { get { return All<Monster>(); } }
