@@ -49,7 +49,7 @@ public static class Player
 	public static GameObject Find(string name)
 	{
 		GameObject found = null;
-		foreach (Collider c in (Collider[])Array.ConvertAll(Object.FindObjectsOfType(typeof(Collider)), o => (Collider)o))
+		foreach (Collider c in Object.FindObjectsOfType(typeof(Collider)))
 			if (c.enabled && c.gameObject.name == name) { found = c.gameObject; break; }
 		return found ?? GameObject.Find(name);
 	}

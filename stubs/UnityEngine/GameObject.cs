@@ -125,7 +125,7 @@ namespace UnityEngine
 		public Component[] GetComponentsInChildren(Type t, bool includeInactive)
 		{
 			List<Component> l = new List<Component>();
-			CollectInChildren(t, includeInactive, l, true);
+			CollectInChildren(t, includeInactive, l);
 			return l.ToArray();
 		}
 		public T[] GetComponentsInChildren<T>() where T : Component { return GetComponentsInChildren<T>(false); }
@@ -133,11 +133,11 @@ namespace UnityEngine
 		{
 			return Array.ConvertAll(GetComponentsInChildren(typeof(T), includeInactive), c => (T)c);
 		}
-		void CollectInChildren(Type t, bool includeInactive, List<Component> l, bool root)
+		void CollectInChildren(Type t, bool includeInactive, List<Component> l)
 		{
 			if (!includeInactive && !m_bActive) return;
 			foreach (Component c in m_Components) if (t.IsInstanceOfType(c) && c) l.Add(c);
-			foreach (Transform ch in transform.m_Children) ch.gameObject.CollectInChildren(t, includeInactive, l, false);
+			foreach (Transform ch in transform.m_Children) ch.gameObject.CollectInChildren(t, includeInactive, l);
 		}
 
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
