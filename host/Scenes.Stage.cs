@@ -35,7 +35,8 @@ public static partial class Scenes
 		// AvailableTower and Level.m_tAvailableTowers must be the same objects.
 		sealed class Towers
 		{
-			public GameObject Red, Blue, RedBlue;
+			public GameObject Red, Blue, RedBlue, Slow, Tesla, Laser, Twin, General, DropCoins;
+			public GameObject[] All { get { return new[] { Red, Blue, RedBlue, Slow, Tesla, Laser, Twin, General, DropCoins }; } }
 		}
 
 		static Towers s_Towers;
@@ -51,7 +52,7 @@ public static partial class Scenes
 		static Towers BuildTowers()
 		{
 			GameObject fxSell = FxSellPrefab();
-			return new Towers
+			Towers towers = new Towers
 			{
 				Red = TowerPrefab("Tower Red", Tower.ETowerType.TOWER_RED, new[] { 40, 30, 40 },
 					FxManager.EFxId.RED_FIRE, FxManager.EFxId.RED_HIT, fxSell),
@@ -59,7 +60,27 @@ public static partial class Scenes
 					FxManager.EFxId.BLUE_FIRE, FxManager.EFxId.BLUE_HIT, fxSell),
 				RedBlue = TowerPrefab("Tower RedBlue", Tower.ETowerType.TOWER_RED_BLUE, new[] { 120, 60, 80 },
 					FxManager.EFxId.RB_FIRE, FxManager.EFxId.RB_HIT, fxSell),
+				Slow = TowerPrefab("Tower Slow", Tower.ETowerType.TOWER_SLOW, new[] { 60, 40, 50 },
+					FxManager.EFxId.SLOW_FIRE, FxManager.EFxId.SLOW_HIT, fxSell),
+				Tesla = TowerPrefab("Tower Tesla", Tower.ETowerType.TOWER_TESLA, new[] { 70, 50, 60 },
+					FxManager.EFxId.TESLA_FIRE, FxManager.EFxId.NONE, fxSell),
+				Laser = TowerPrefab("Tower Laser", Tower.ETowerType.TOWER_LASER, new[] { 70, 50, 60 },
+					FxManager.EFxId.LASER_FIRE, FxManager.EFxId.NONE, fxSell),
+				Twin = TowerPrefab("Tower Twin", Tower.ETowerType.TOWER_TWIN, new[] { 40, 30, 40 },
+					FxManager.EFxId.TWIN_FIRE, FxManager.EFxId.NONE, fxSell),
+				General = TowerPrefab("Tower General", Tower.ETowerType.TOWER_GENERAL, new[] { 60, 40, 50 },
+					FxManager.EFxId.NONE, FxManager.EFxId.NONE, fxSell),
+				// Its shots are coins: _Power is a coin's money, _FireRate the time between coins.
+				DropCoins = TowerPrefab("Tower Drop Coins", Tower.ETowerType.TOWER_DROP_COINS, new[] { 50, 40, 50 },
+					FxManager.EFxId.NONE, FxManager.EFxId.NONE, fxSell),
 			};
+			Tower slow = towers.Slow.GetComponent<Tower>();
+			slow._SlowTime = 2f;
+			slow._SlowValue = 0.5f;
+			Tower coins = towers.DropCoins.GetComponent<Tower>();
+			coins._Power = new[] { 10f, 15f, 20f };
+			coins._FireRate = new[] { 4f, 3.5f, 3f };
+			return towers;
 		}
 
 		static GameObject TowerPrefab(string name, Tower.ETowerType eType, int[] cost, FxManager.EFxId eFire, FxManager.EFxId eHit, GameObject fxSell)
@@ -297,9 +318,7 @@ public static partial class Scenes
 			#region tower icons and buttons
 			// Icons of the build bar; GUICamera lays the active ones out from the right edge.
 			GameObject goIcons = Obj("TowerIcons", null, new Vector3(0f, 0f, GUI_Z));
-			TowerIcon(goIcons, "Icon Tower Red", towers.Red);
-			TowerIcon(goIcons, "Icon Tower Blue", towers.Blue);
-			TowerIcon(goIcons, "Icon Tower RedBlue", towers.RedBlue);
+			foreach (GameObject tower in towers.All) TowerIcon(goIcons, "Icon " + tower.name, tower);
 			roots.Add(goIcons);
 
 			GameObject goButtons = Obj("Buttons", null, new Vector3(0f, 0f, GUI_Z));
@@ -494,15 +513,20 @@ public static partial class Scenes
 			GameObject goThinking = Mesh("ThinkingIcon", goMenu, new Vector3(0f, 0f, -1f));
 			goThinking.AddComponent<TextMesh>().text = "Researching";
 
-			GameObject goResearch = GuiButton("Research Tower RedBlue", goMenu, Vector3.zero, 44f, 44f, true, "RedBlue");
-			GuiButtonBrainTower research = goResearch.AddComponent<GuiButtonBrainTower>();
-			research._AvailableTower = towers.RedBlue;
-			research._SfxClick = Sfx(goResearch, "SfxResearch");
-			DialogBounceScaleInOut researchScale = goResearch.AddComponent<DialogBounceScaleInOut>();
-			researchScale._BounceAnim = Bounce();
-			researchScale._FadeInOutTime = 0.3f;
-			researchScale._HideOnAwake = false;
-			research._ScaleShake = researchScale;
+			// One button for each tower that can be researched; the stage's brain says which show.
+			for (int i = 2; i < towers.All.Length; i++)
+			{
+				GameObject tower = towers.All[i];
+				GameObject goResearch = GuiButton("Research " + tower.name, goMenu, Vector3.zero, 44f, 44f, true, tower.name.Substring(6));
+				GuiButtonBrainTower research = goResearch.AddComponent<GuiButtonBrainTower>();
+				research._AvailableTower = tower;
+				research._SfxClick = Sfx(goResearch, "SfxResearch");
+				DialogBounceScaleInOut researchScale = goResearch.AddComponent<DialogBounceScaleInOut>();
+				researchScale._BounceAnim = Bounce();
+				researchScale._FadeInOutTime = 0.3f;
+				researchScale._HideOnAwake = false;
+				research._ScaleShake = researchScale;
+			}
 
 			goMenu.AddComponent<GUIMenuTowerBrain>()._ThinkingIcon = goThinking;
 		}
@@ -619,6 +643,8 @@ public static partial class Scenes
 			new Vector3(4.0f, 0f, 0.2f),
 		};
 		static readonly Vector3 BRAIN = new Vector3(-3.6f, 0f, 0.0f);
+		// The first stage researching Slow, Tesla, Laser, Twin, General and Drop Coins (Towers.All[3..]).
+		static readonly int[] RESEARCH_FROM = { 22, 32, 42, 51, 41, 23 };
 
 		public static void BuildStage(string stageFile)
 		{
@@ -675,7 +701,9 @@ public static partial class Scenes
 			level.defaultWavePathOut = goPath;
 			level.defaultMonstersPath = goPath;
 			level.MaskForCoins = Blank("CoinMask");
-			level.m_tAvailableTowers = new[] { towers.Red, towers.Blue };
+			// Red and Blue are built everywhere; a tower stage (75-78) also builds the tower it teaches.
+			GameObject[] taught = { towers.Tesla, towers.Laser, towers.Twin, towers.General };
+			level.m_tAvailableTowers = nStageNr >= 75 ? new[] { towers.Red, towers.Blue, taught[nStageNr - 75] } : new[] { towers.Red, towers.Blue };
 			level.Difficult = (Level.EDifficult)Mathf.Clamp(StagesNames.GetStageDifficult(nStageNr), 0, 2);
 			Drag drag = goLevel.GetComponent<Drag>();
 			drag.OffsetY = 0;
@@ -761,7 +789,12 @@ public static partial class Scenes
 			GameObject goBrainHint = Mesh("BrainHint", goBrain, new Vector3(0f, 0.5f, 0.5f));
 			goBrainHint.active = false;
 			TowerBrain brain = goBrain.AddComponent<TowerBrain>();
-			brain._AvailableTowers = new[] { towers.RedBlue };
+			// The RedBlue is researched everywhere; each later tower from the campaign stage whose
+			// Jellypedia entries bring it in.
+			List<GameObject> research = new List<GameObject> { towers.RedBlue };
+			for (int i = 0; i < RESEARCH_FROM.Length; i++)
+				if (nStageNr >= RESEARCH_FROM[i] && nStageNr < 70) research.Add(towers.All[3 + i]);
+			brain._AvailableTowers = research.ToArray();
 			brain._ResearchTime = 5f;
 			brain._Tutorial = goBrainHint;
 

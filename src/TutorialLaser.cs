@@ -64,6 +64,7 @@ public class TutorialLaser : TTutorial
         m_nInitTutPage          = 0;
 		m_bWaitForTowerDrop		= true;
 		WaveManager.instance.WaitEmitingMonsters(0, true);
+		GUICamera.instance.ShowDialogGeneral(true, _TutorialData[0]._ThingsToDo[0], DialogGeneral.EMessageType.MESSAGE);
     }
 
     public void EvCameraZoomOutEnd()

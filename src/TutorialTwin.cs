@@ -59,6 +59,7 @@ public class TutorialTwin : TTutorial
 		m_bWaitForTowerDrop = true;
 
 		WaveManager.instance.WaitEmitingMonsters(0,true);
+		GUICamera.instance.ShowDialogGeneral(true,_TutorialData[0]._ThingsToDo[0],DialogGeneral.EMessageType.MESSAGE);
 	}
 	#endregion
 	

@@ -213,6 +213,45 @@ public class StageRulesTests
 		Assert.Equal(0f, fBlueDamage);
 	}
 
+	static Tower Build(string tower, string place)
+	{
+		Assert.True(TowerManager.instance.PlaceTowerOnPlace(Level.instance.GetTowerPrefab(tower), TowerPlaceManager.instance.GetTowerPlace(place)));
+		return StageTests.TowerOn(place);
+	}
+
+	[Fact]
+	public void TheLaterTowersSlowStrikeBeamDropCoinsAndMeetTowersEachInTheirOwnWay()
+	{
+		StageTests.Enter();
+		GameStatus.instance.AddMoney(400f);
+		Monster first = null;
+		Assert.True(Play.Until(() => (first = StageTests.FirstMonster(Monster.EMonsterType.MONSTER_RED)) && first.SplinePos > 0.03f, 10f));
+		float fPos = first.SplinePos;
+		Player.Wait(0.3f);
+		float fFree = first.SplinePos - fPos;
+		Tower slow = Build("Tower Slow", "TowerPlace1");
+		Player.Wait(0.1f);
+		Assert.True(first.DestArmor < first.Armor);
+		fPos = first.SplinePos;
+		Player.Wait(0.3f);
+		Assert.True(first.SplinePos - fPos < 0.6f * fFree);
+		slow.SellTower();
+
+		// The drop-coins tower's icon is hidden while the tower stands.
+		GUICamera.instance.UnlockTower(Level.instance.GetTowerPrefab("Tower Drop Coins"));
+		Assert.NotNull(GameObject.Find("Icon Tower Drop Coins"));
+		Tower tesla = Build("Tower Tesla", "TowerPlace2"), laser = Build("Tower Laser", "TowerPlace3"), coins = Build("Tower Drop Coins", "TowerPlace5");
+		Player.Wait(0.5f);
+		Assert.Null(GameObject.Find("Icon Tower Drop Coins"));
+		Assert.Contains(StageTests.All<Coin>(), c => c.Money == 10f && (c.transform.position - coins.transform.position).magnitude < 1f);
+		Build("Tower General", "TowerPlace4");
+		Assert.Equal("EvMetGeneral = 2", Engine.Log.FindLast(l => l.StartsWith("EvMetGeneral")));
+		Assert.True(Play.Until(() => tesla.NumKills > 0 && laser.NumKills > 0, 30f));
+
+		coins.SellTower();
+		Assert.True(Play.Until(() => GameObject.Find("Icon Tower Drop Coins"), 1f));
+	}
+
 	[Fact]
 	public void TheBrainThinksOfOneTowerAtATimeAndARestartTakesTheInventionBack()
 	{

@@ -231,6 +231,26 @@ public class StageTests
 	}
 
 	[Fact]
+	public void LaterTowersAreResearchedWhereTheStageHasThemAndTwinTowersBuiltSideBySideLink()
+	{
+		Player.Start("LoadingScreen", null);
+		SecurePrefs.SetString("LoadingStageName", "Stage5.1");
+		Assert.True(Play.Until(() => WaveManager.instance && WaveManager.instance.GetWave(0).IsActivated, 8f));
+		Player.Tap("TowerBrain");
+		Player.Wait(0.5f);
+		foreach (string kind in new[] { "RedBlue", "Slow", "Tesla", "Laser", "Twin", "General", "Drop Coins" })
+			Assert.True(Shown("Research Tower " + kind));
+		Player.Tap("Research Tower Twin");
+		Assert.True(Play.Until(() => GameObject.Find("Icon Tower Twin"), 6f));
+
+		Player.Drag("Icon Tower Twin", "TowerPlace4");
+		Assert.False(TowerOn("TowerPlace4").IsTwinConnected);
+		Player.Drag("Icon Tower Twin", "TowerPlace5");
+		Assert.True(TowerOn("TowerPlace4").IsTwinConnected && TowerOn("TowerPlace5").IsTwinConnected);
+		Assert.Equal(1, SecurePrefs.GetInt("JD_M03", 0));
+	}
+
+	[Fact]
 	public void GemCarrierKilledDropsItsGemAndATapReturnsItToThePool()
 	{
 		Enter();

@@ -131,7 +131,9 @@ public class TutorialTests
 		Player.Wait(12f);
 		Assert.Equal(0, Monsters);
 
-		Player.Drag("Icon Tower Red", "TowerPlace1");
+		// The stage offers the tower it teaches.
+		Player.Drag("Icon Tower " + tower, "TowerPlace1");
+		Assert.Equal("Tower " + tower, TowerManager.instance.GetTowerByPlace("TowerPlace1").name.Replace("(Clone)", ""));
 		Assert.Equal("Well placed!", Read());
 		Assert.True(Play.Until(() => Monsters > 0, 10f));
 	}
@@ -156,13 +158,17 @@ public class TutorialTests
 		Player.Tap("ButtonReset");
 		Player.Wait(0.5f);
 		Player.Tap("YES");
+		// The pages are read again from the first, and the success message is the last word.
+		Assert.Equal("Welcome to the Laser stage, commander.", Read());
+		Assert.Equal("Drag a tower onto a place by the path.", Read());
 		Player.Wait(12f);
 		Assert.Equal(0, Monsters);
 		Assert.Equal(0, TowerManager.instance.NumTowers);
 
 		Player.Drag("Icon Tower Red", "TowerPlace1");
-		Assert.Equal("Well placed!", NextMessage());
+		Assert.Equal("Well placed!", Read());
 		Assert.True(Play.Until(() => Monsters > 0, 10f));
+		Assert.False(General.Visible);
 	}
 
 	[Fact]
