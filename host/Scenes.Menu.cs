@@ -83,12 +83,17 @@ public static partial class Scenes
 	static void MenuAchievements(Camera camera)
 	{
 		Obj("JDAchievements").AddComponent<JDAchievements>();
+		AchievementPopup(camera.gameObject, new Vector3(0f, 7f, 5f), new Vector3(0f, 3.5f, 5f));
+	}
 
-		GameObject popup = Obj("DialogNewAchievement", camera.gameObject, new Vector3(0f, 3.5f, 5f));
+	/// <summary>The pop-up of a new achievement, one text page each, sliding in from the first point to the second.</summary>
+	static void AchievementPopup(GameObject parent, Vector3 from, Vector3 to)
+	{
+		GameObject popup = Obj("DialogNewAchievement", parent, to);
 		DialogNewAchievement dialog = popup.AddComponent<DialogNewAchievement>();
 		DialogLocalMoveFromTo move = popup.AddComponent<DialogLocalMoveFromTo>();
-		move._PositionFrom = new Vector3(0f, 7f, 5f);
-		move._PositionTo = new Vector3(0f, 3.5f, 5f);
+		move._PositionFrom = from;
+		move._PositionTo = to;
 		move._Anim = MenuLinear();
 		move._MoveTime = 0.3f;
 		dialog._DialogInOut = move;

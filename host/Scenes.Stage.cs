@@ -307,6 +307,8 @@ public static partial class Scenes
 			FadeInOut(timer, 0.3f);
 
 			DialogEndGame endGame = BuildDialogEndGame(dialogs);
+			// Achievements earned in the stage slide in from above the screen; JDAchievements is the stage's.
+			AchievementPopup(dialogs, new Vector3(0f, 200f, -4f), new Vector3(0f, 120f, -4f));
 			#endregion
 
 			GameObject goDialogManager = Obj("DialogManager");
@@ -351,6 +353,11 @@ public static partial class Scenes
 			GameObject goWaves = Obj("Waves", goButtons, new Vector3(-150f, 140f, 0f));
 			Text("TextWavesLabel", goWaves, new Vector3(-30f, 0f, 0f), "Waves");
 			goWaves.AddComponent<TextWavesNum>()._TextNumWaves = Text("TextWaves", goWaves, new Vector3(20f, 0f, 0f), "");
+
+			// Money.
+			GameObject goMoney = Obj("Money", goButtons, new Vector3(-40f, 140f, 0f));
+			Text("TextMoneyLabel", goMoney, new Vector3(-30f, 0f, 0f), "Money");
+			goMoney.AddComponent<TextMoney>()._TextMoney = Text("TextMoney", goMoney, new Vector3(20f, 0f, 0f), "");
 			#endregion
 
 			BuildTowerMenu(roots);

@@ -158,6 +158,22 @@ public class StageTests
 	}
 
 	[Fact]
+	public void PanelShowsTheMoneyAsItEasesAndAStageWonPopsUpItsAchievement()
+	{
+		Enter();
+		Assert.Equal("100", Text("TextMoney"));
+		Player.Drag("Icon Tower Red", "TowerPlace4");
+		Assert.NotEqual("60", Text("TextMoney"));
+		Assert.True(Play.Until(() => Text("TextMoney") == "60", 3f));
+		Assert.True(Play.Until(() => { TapACoin(); return Text("TextMoney") == "70"; }, 25f));
+
+		// Won with one kind of tower.
+		Assert.True(Play.Until(() => { TapACoin(); return MenuTests.ShownAchievement() == "JD_E01"; }, 90f));
+		Assert.True(Shown("BackgroundWon"));
+		Assert.Equal("Achievement unlocked: JD_E01", Text("JD_E01"));
+	}
+
+	[Fact]
 	public void TowerHitsAMonsterWhoseCoinATapCollectsAndCoinsLeftLyingFadeAway()
 	{
 		Enter();
