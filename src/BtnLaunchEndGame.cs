@@ -21,6 +21,10 @@ public class BtnLaunchEndGame : MonoBehaviour
 			AudioSource coAudio = GetComponentInChildren<AudioSource>();
 			if (coAudio)
 				coAudio.Play();
+			// The game is finished: JD_H04 is saved before the reset that keeps the achievements;
+			// the reset clears the target scene key, so it is set after.
+			JDAchievements.instance.EvEndGame();
+			InitSaveGame.InitEngGame();
 	        SecurePrefs.SetString("LoadingStageName", "EndGame");
 			GUILoadingScreen2.instance.ActivateFadeIn();
     	}

@@ -18,7 +18,8 @@ public class EndGameBackToMainMenu : MonoBehaviour
 	
 	void Update()
 	{
-		if(Input.GetKeyUp(KeyCode.Escape))
+		RaycastHit	tHitRecord;
+		if(Input.GetKeyUp(KeyCode.Escape) || ( Input.GetMouseButtonDown(0) && collider.Raycast( Camera.main.ScreenPointToRay(Input.mousePosition), out tHitRecord, Mathf.Infinity ) ))
 		{
 			EvClick();
 		}

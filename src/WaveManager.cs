@@ -88,6 +88,10 @@ public class WaveManager : MonoBehaviour
 
 		instance = this;
 
+		// Waves are a tenth smaller until the game is first finished, then grow a tenth with each
+		// finished playthrough, up to six.
+		m_fExtraMonstersInWave = -0.1f + 0.1f*Mathf.Clamp(SecurePrefs.GetInt("NumFinishedGame", 0), 0,6);
+
 		// Collected here, since other managers read NumWaves in their Start.
 		Wave coWave;
 		for (int i = 0; i < transform.childCount; i++)

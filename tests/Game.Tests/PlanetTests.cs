@@ -123,6 +123,29 @@ public class PlanetTests
 	}
 
 	[Fact]
+	public void LaunchedEndingFinishesTheGameKeepingAchievementsAndItsBackButtonTakesATap()
+	{
+		GameCenterBinding.Reset();
+		ToPlanet(("PlanetAnimStartGame", 1), ("CompletedLastStage", 1), ("TotalGemHiScore", 180), ("Stage1.1State", 1), ("JD_E01", 1), ("NumFinishedGame", 2));
+		Player.Tap("ButtonLaunchEndGame");
+		Assert.True(Play.UntilLoaded("EndGame", 4f));
+		Assert.Equal(1, SecurePrefs.GetInt("JD_H04", 0));
+		Assert.True(MenuTests.IsCompletedOnGameCenter("JD_H04"));
+		Assert.Equal(1, SecurePrefs.GetInt("JD_E01", 0));
+		Assert.Equal(3, SecurePrefs.GetInt("NumFinishedGame", 0));
+		Assert.Equal(0, SecurePrefs.GetInt("Stage1.1State", -1));
+		Assert.Equal(0, SecurePrefs.GetInt("CompletedLastStage", 0));
+
+		Assert.True(Play.Until(() => GameObject.Find("BackToMainMenu").renderer.enabled, 15f));
+		Player.Tap("BackToMainMenu");
+		Assert.True(Play.UntilLoaded("MainMenu3D", 4f));
+
+		// A stage's waves grow a tenth with each finished playthrough.
+		Engine.LoadLevel("Stage2.1");
+		Assert.Equal(0.2f, WaveManager.instance.ExtraMonstersInWave, 3);
+	}
+
+	[Fact]
 	public void MapGoesBackToTheMenuByItsButtonOrEscape()
 	{
 		ToPlanet(("PlanetAnimStartGame", 1));
