@@ -735,7 +735,8 @@ public static partial class Scenes
 			GameObject red = MonsterPrefab("Monster Red Normal", Monster.EMonsterType.MONSTER_RED, 0, FxManager.EFxId.MONSTER_RED_DIE, false);
 			GameObject blue = MonsterPrefab("Monster Blue Normal", Monster.EMonsterType.MONSTER_BLUE, 4, FxManager.EFxId.MONSTER_BLUE_DIE, false);
 			GameObject boss = MonsterPrefab("Monster Red Boss", Monster.EMonsterType.MONSTER_RED, 0, FxManager.EFxId.RED_BIG_DADDY_DIE, true);
-			Wave wave1 = WaveObj(goWaves, "Wave1", red, null, 3, 6f);
+			// From the third world on, the first wave is larger (its size then shows the finished games).
+			Wave wave1 = WaveObj(goWaves, "Wave1", red, null, nStageNr > 30 && nStageNr < 70 ? 5 : 3, 6f);
 			Wave wave2 = WaveObj(goWaves, "Wave2", blue, null, 3, 5f);
 			CarryPowerUps(nStageNr, wave1, wave2);
 			WaveObj(goWaves, "Wave3", red, boss, 0, 5f);
