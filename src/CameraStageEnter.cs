@@ -48,6 +48,8 @@ public class CameraStageEnter : MonoBehaviour
 		if(m_fTimer >= _ShowTime)
 		{
 			m_fTimer = _ShowTime;
+			// The level takes its screen bounds from the end pose, not from the last frame's.
+			InitEnd();
 			
 			GameInput.instance.MouseInputLocked = false;
 			GameStatus.instance.EvCameraZoomOutEnd();

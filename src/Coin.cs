@@ -133,11 +133,11 @@ public class Coin : MonoBehaviour
 
     void Start()
     {
-        m_PrivateData.m_vVecShadow.Normalize();
+        m_PrivateData.m_vVecShadow = new Vector3( 1, 0, -1 ).normalized;
         // Lifts the up offset by the sum of the level's Y limits; the shadow offset below divides
         // only TOW_DEF_MIN_Y by two, as written.
-        m_PrivateData.m_vVecUp			= m_PrivateData.m_vVecUp		* (HelperClass.instance.TOW_DEF_MAX_Y + HelperClass.instance.TOW_DEF_MIN_Y);
-        m_PrivateData.m_vVecUpShadow	= m_PrivateData.m_vVecUpShadow	* (HelperClass.instance.TOW_DEF_MAX_Y + HelperClass.instance.TOW_DEF_MIN_Y / 2.0f);
+        m_PrivateData.m_vVecUp			= Vector3.up	* (HelperClass.instance.TOW_DEF_MAX_Y + HelperClass.instance.TOW_DEF_MIN_Y);
+        m_PrivateData.m_vVecUpShadow	= Vector3.up	* (HelperClass.instance.TOW_DEF_MAX_Y + HelperClass.instance.TOW_DEF_MIN_Y / 2.0f);
 
         m_PrivateData.m_vBottomRightlevelBound	= Level.instance.RightBottomScreenBound;
         // Coins may not travel past this Z; UpdateFly clamps to it and SetSplineDir uses it to

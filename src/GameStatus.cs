@@ -785,6 +785,8 @@ public class GameStatus : MonoBehaviour
 	public void Load()
 	{
 		m_PrivateData = JellyPrefs.LoadObject("GameStatusData", typeof(PrivateData)) as PrivateData;
+		// The monsters recreated after this count themselves again as they wake.
+		System.Array.Clear(m_PrivateData.m_tNumMonsters, 0, m_PrivateData.m_tNumMonsters.Length);
 	}
 	
 	[System.Serializable]

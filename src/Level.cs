@@ -405,11 +405,13 @@ public class Level : MonoBehaviour
 
 	/// <summary>
 	/// Called on application pause: a stage in play is written the way LoadGame reads it back; a
-	/// stage that has ended (or has not started yet) leaves no save pending.
+	/// stage that has ended, or whose first wave is not yet activated or is held by the opening
+	/// talk, leaves no save pending.
 	/// </summary>
 	void SaveGame ()
 	{
-		if (m_eStageState != EGameState.MODE_NORMAL && m_eStageState != EGameState.PAUSE)
+		Wave coFirstWave = WaveManager.instance.GetWave (0);
+		if ((m_eStageState != EGameState.MODE_NORMAL && m_eStageState != EGameState.PAUSE) || !coFirstWave.IsActivated || coFirstWave.WaitEmiting)
 		{
 			SecurePrefs.SetInt ("IsSaveGame", 0);
 			return;
@@ -447,6 +449,7 @@ public class Level : MonoBehaviour
 		SecurePrefs.DeleteKey ("SaveGameStageName");
 		
 		m_COCameraStageEnter.Enable (false);
+		EvCameraZoomOutEnded ();
 		
 		GameStatus.instance.Load ();
 		CoinsManager.instance.Load();

@@ -298,8 +298,8 @@ public class Monster : MonoBehaviour
         splineSpeed /= 100f;
         _MinSpeed /= 100f;
 
-        // Awake runs again from ResetData, so GameStatus gets this event once for every spawn or
-        // reuse, not once per object.
+        // Awake runs again from ResetData, so GameStatus gets this event once for every spawn,
+        // reuse or load, not once per object.
         GameStatus.instance.EvCreateMonster(this);
 
 		m_PrivateData.m_vPosition = m_COTransform.position;

@@ -14,7 +14,14 @@ public class TextWavesNum : MonoBehaviour
         // not called again.
         Wave.EventWaveStartedEmiting += EvWaveActivated;
         Level.EventGameRestart       += EvGameRestart;
+        GUILoadingScreen2.EvEndFadeOut += EvLoadingScreenFadeOutEnd;
 	}
+
+    // A resumed stage has its waves loaded by the time the loading screen is gone.
+    void    EvLoadingScreenFadeOutEnd()
+    {
+        EvWaveActivated(null);
+    }
 
     void    EvWaveActivated(Wave coWave)
     {
@@ -36,5 +43,6 @@ public class TextWavesNum : MonoBehaviour
     {
         Wave.EventWaveStartedEmiting -= EvWaveActivated;
         Level.EventGameRestart       -= EvGameRestart;
+        GUILoadingScreen2.EvEndFadeOut -= EvLoadingScreenFadeOutEnd;
     }
 }

@@ -693,6 +693,15 @@ public class Tower : MonoBehaviour
 
 		if (_TowerType == ETowerType.TOWER_DROP_COINS)
 			GUICamera.instance.EvBuyTowerDropCoin();
+
+		// An upgrade under way shows its progress icon again where the menu would put it; the menu
+		// is then let go of the tower, as after buying the upgrade.
+		if (IsUpgrading)
+		{
+			GUIMenuTowerSelect.instance.PlaceOverTower(this);
+			GUIButtonUpgrade.instance.CreateUpgradeIcon(this);
+			GUIMenuTowerSelect.instance.onUnselectTower(this);
+		}
 	}
 
 	[System.Serializable]

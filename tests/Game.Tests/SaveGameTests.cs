@@ -37,14 +37,27 @@ public class ResumeStageTests
 {
 	static void PlayStage1_2(string prefs)
 	{
+		OpenStage1_2(prefs);
+		// The camera's entry holds the input until it ends.
+		Player.Wait(2.5f);
+	}
+
+	// Runs until the loading screen is gone and the camera's entry begins.
+	static void OpenStage1_2(string prefs)
+	{
 		Player.Start("TitleScreen", prefs);
 		Player.Frame();
 		SecurePrefs.SetString("LoadingStageName", "Stage1.2");
 		Engine.LoadLevel("LoadingScreen");
 		Assert.True(Play.Until(() => Level.instance && Level.instance.StageState == Level.EGameState.MODE_NORMAL
 			&& GUILoadingScreen2.instance.ScreenState == GUILoadingScreen2.EScreenState.HIDE, 10f));
-		// The camera's entry holds the input until it ends.
-		Player.Wait(2.5f);
+	}
+
+	static string[] SavedStage(string prefs)
+	{
+		string[] tLines = System.Array.FindAll(System.IO.File.ReadAllLines(prefs), s => s.Contains("SaveGS") || s.Contains("GameStatusData"));
+		System.Array.Sort(tLines, System.StringComparer.Ordinal);
+		return tLines;
 	}
 
 	static void StartGameFromTheMenu(string prefs)
@@ -86,6 +99,43 @@ public class ResumeStageTests
 			Vector3 vWhere = monster.position;
 			Player.Wait(1f);
 			Assert.NotEqual(vWhere, monster.position);
+		}
+		finally { System.IO.File.Delete(prefs); }
+	}
+
+	[Fact]
+	public void AStageResumedMidUpgradeShowsItAllAgainAndSavesAsBefore()
+	{
+		string prefs = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "resume-" + System.Guid.NewGuid() + ".prefs");
+		try
+		{
+			OpenStage1_2(prefs);
+			Player.Command("pause");
+			Assert.Equal(0, SecurePrefs.GetInt("IsSaveGame", 1));
+
+			Player.Wait(2.5f);
+			Player.Drag("Icon Tower Red", "TowerPlace4");
+			Player.Wait(12f);
+			Player.Tap("Tower Red(Clone)");
+			Player.Wait(1f);
+			Player.Tap("ButtonUpgrade");
+			Player.Wait(1f);
+			Assert.True(TowerManager.instance.GetTowerByPlace("TowerPlace4").IsUpgrading);
+			string strWaves = Player.Find("TextWaves").GetComponent<TextMesh>().text;
+			Player.Command("pause");
+			string[] tSaved = SavedStage(prefs);
+
+			StartGameFromTheMenu(prefs);
+			Assert.True(Play.Until(() => Level.instance && Level.instance.StageState == Level.EGameState.PAUSE, 10f));
+			Assert.Equal(strWaves, Player.Find("TextWaves").GetComponent<TextMesh>().text);
+			Assert.NotNull(Object.FindObjectOfType(typeof(GUIIconUpgrade)));
+			Assert.NotEqual(Vector3.zero, Level.instance.RightBottomScreenBound);
+			Player.Command("pause");
+			Assert.Equal(tSaved, SavedStage(prefs));
+
+			Player.Wait(1f);
+			Player.Tap("ButtonResume");
+			Assert.True(Play.Until(() => Level.instance.StageState == Level.EGameState.END_GAME, 120f));
 		}
 		finally { System.IO.File.Delete(prefs); }
 	}
