@@ -272,7 +272,7 @@ public class Console : MonoBehaviour
 				{
 					m_nLiczbaPrzejscGry = Convert.ToInt32( szTemp) ;
 					SecurePrefs.SetInt("NumFinishedGame", m_nLiczbaPrzejscGry);
-					WaveManager.instance.ExtraMonstersInWave = -0.1f + 0.1f*Mathf.Clamp(m_nLiczbaPrzejscGry, 0,6);
+					WaveManager.instance.ExtraMonstersInWave = WaveManager.ExtraMonstersFor(m_nLiczbaPrzejscGry);
 				}
 			GUILayout.EndHorizontal();
 		}

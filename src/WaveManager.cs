@@ -57,6 +57,15 @@ public class WaveManager : MonoBehaviour
 	}
 
 	/// <summary>
+	/// The share of extra monsters for the finished playthroughs: a tenth fewer until the game is
+	/// first finished, then a tenth more for each, up to six.
+	/// </summary>
+	public static float ExtraMonstersFor(int nFinishedGames)
+	{
+		return -0.1f + 0.1f*Mathf.Clamp(nFinishedGames, 0,6);
+	}
+
+	/// <summary>
 	/// Share of monsters added to (or taken from) each wave, e.g. 0.2 turns 10 into 12.
 	/// </summary>
 	public float ExtraMonstersInWave
@@ -88,9 +97,7 @@ public class WaveManager : MonoBehaviour
 
 		instance = this;
 
-		// Waves are a tenth smaller until the game is first finished, then grow a tenth with each
-		// finished playthrough, up to six.
-		m_fExtraMonstersInWave = -0.1f + 0.1f*Mathf.Clamp(SecurePrefs.GetInt("NumFinishedGame", 0), 0,6);
+		m_fExtraMonstersInWave = ExtraMonstersFor(SecurePrefs.GetInt("NumFinishedGame", 0));
 
 		// Collected here, since other managers read NumWaves in their Start.
 		Wave coWave;
