@@ -36,7 +36,7 @@ public static partial class Scenes
 		sealed class Towers
 		{
 			public GameObject Red, Blue, RedBlue, Slow, Tesla, Laser, Twin, General, DropCoins;
-			public GameObject[] All { get { return new[] { Red, Blue, RedBlue, Slow, Tesla, Laser, Twin, General, DropCoins }; } }
+			public GameObject[] All;
 		}
 
 		static Towers s_Towers;
@@ -80,6 +80,7 @@ public static partial class Scenes
 			Tower coins = towers.DropCoins.GetComponent<Tower>();
 			coins._Power = new[] { 10f, 15f, 20f };
 			coins._FireRate = new[] { 4f, 3.5f, 3f };
+			towers.All = new[] { towers.Red, towers.Blue, towers.RedBlue, towers.Slow, towers.Tesla, towers.Laser, towers.Twin, towers.General, towers.DropCoins };
 			return towers;
 		}
 

@@ -13,10 +13,10 @@ public class StageTests
 
 	#region helpers
 	/// <summary>The stage entered as the planet map enters it, played until its first wave is activated.</summary>
-	internal static void Enter()
+	internal static void Enter(string stage = STAGE)
 	{
 		Player.Start("LoadingScreen", null);
-		SecurePrefs.SetString("LoadingStageName", STAGE);
+		SecurePrefs.SetString("LoadingStageName", stage);
 		Assert.True(Play.Until(() => WaveManager.instance && WaveManager.instance.GetWave(0).IsActivated, 8f));
 	}
 
@@ -249,9 +249,7 @@ public class StageTests
 	[Fact]
 	public void LaterTowersAreResearchedWhereTheStageHasThemAndTwinTowersBuiltSideBySideLink()
 	{
-		Player.Start("LoadingScreen", null);
-		SecurePrefs.SetString("LoadingStageName", "Stage5.1");
-		Assert.True(Play.Until(() => WaveManager.instance && WaveManager.instance.GetWave(0).IsActivated, 8f));
+		Enter("Stage5.1");
 		Player.Tap("TowerBrain");
 		Player.Wait(0.5f);
 		foreach (string kind in new[] { "RedBlue", "Slow", "Tesla", "Laser", "Twin", "General", "Drop Coins" })

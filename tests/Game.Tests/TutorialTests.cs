@@ -10,14 +10,6 @@ using Xunit;
 public class TutorialTests
 {
 	#region helpers
-	/// <summary>The stage entered as the planet map enters it, played until its camera entry has ended.</summary>
-	static void Enter(string stage)
-	{
-		Player.Start("LoadingScreen", null);
-		SecurePrefs.SetString("LoadingStageName", stage);
-		Assert.True(Play.Until(() => WaveManager.instance && WaveManager.instance.GetWave(0).IsActivated, 8f));
-	}
-
 	static DialogGeneral General { get { return GUICamera.instance._CODialogGeneral; } }
 
 	/// <summary>A message of the General is fully shown (and so takes a tap).</summary>
@@ -124,7 +116,7 @@ public class TutorialTests
 	[InlineData("TowerStage_General", "General")]
 	public void TowerTutorialHoldsTheFirstWaveWhileItsPagesAreTappedThenTheFirstTowerReleasesIt(string stage, string tower)
 	{
-		Enter(stage);
+		StageTests.Enter(stage);
 		Assert.Equal("Welcome to the " + tower + " stage, commander.", Read());
 		Assert.Equal("Drag a tower onto a place by the path.", Read());
 		Assert.True(Play.Until(() => !General.Visible, 2f));
@@ -141,7 +133,7 @@ public class TutorialTests
 	[Fact]
 	public void RestartDuringATowerTutorialHoldsTheFirstWaveAgainUntilATowerIsDropped()
 	{
-		Enter("TowerStage_Laser");
+		StageTests.Enter("TowerStage_Laser");
 		Read();
 		Read();
 		Player.Drag("Icon Tower Red", "TowerPlace1");
@@ -174,7 +166,7 @@ public class TutorialTests
 	[Fact]
 	public void BrainTowerTutorialHoldsTheWaveUntilTheResearchItAsksForIsDone()
 	{
-		Enter("Stage1.0");
+		StageTests.Enter("Stage1.0");
 		Assert.Equal("Welcome, commander! The monsters are coming for our gems.", Read());
 		Assert.Equal("This is the brain tower: it invents new towers.", Read());
 		// The last page is the task: a tap does not take it away, and the brain shows its hint.
@@ -196,7 +188,7 @@ public class TutorialTests
 	[Fact]
 	public void StageTalkIsReadBeforeTheFirstWaveComes()
 	{
-		Enter("Stage1.1");
+		StageTests.Enter("Stage1.1");
 		Assert.Equal("Monsters ahead, commander!", Read());
 		Player.Wait(10f);
 		Assert.Equal(0, Monsters);
@@ -207,7 +199,7 @@ public class TutorialTests
 	[Fact]
 	public void StageThirteenTalksAboutTheFirstEarthquakeCaught()
 	{
-		Enter("Stage1.3");
+		StageTests.Enter("Stage1.3");
 		Player.Drag("Icon Tower Red", "TowerPlace1");
 		Player.Drag("Icon Tower Blue", "TowerPlace3");
 		Assert.True(Play.Until(() => TapPowerUp(), 30f));
@@ -219,7 +211,7 @@ public class TutorialTests
 	[Fact]
 	public void NewMonsterButtonOpensTheMatchingHelpAndTheStageWaitsUntilItIsClosed()
 	{
-		Enter("Stage1.1");
+		StageTests.Enter("Stage1.1");
 		Read();
 		Read();
 		Assert.True(Play.Until(() => GUICamera.instance._ButtonNewEnemy._InOut.IsActive, 2f));
@@ -247,7 +239,7 @@ public class TutorialTests
 	[Fact]
 	public void FortuneFieldCountsTheCoinsCaughtAgainstTheTimerAndItsCoinsLiveHalfAsLong()
 	{
-		Enter("BonusStage_Money");
+		StageTests.Enter("BonusStage_Money");
 		Assert.Equal("Welcome to the Fortune Field!", Read());
 		Assert.Equal("Catch the money rain and tap its coins.", Read());
 		Assert.True(Play.Until(() => GameObject.Find("TextTimer"), 2f));
@@ -270,7 +262,7 @@ public class TutorialTests
 	[InlineData("BonusStage_Storm", "Storm Field", "storm cloud")]
 	public void BonusFieldWinsWithFiveKillsBeforeTheTimerRunsOutAndScoresTheKills(string stage, string field, string powerUp)
 	{
-		Enter(stage);
+		StageTests.Enter(stage);
 		Player.Drag("Icon Tower Red", "TowerPlace3");
 		Player.Drag("Icon Tower Blue", "TowerPlace4");
 		Assert.Equal("Welcome to the " + field + "!", Read());
@@ -293,7 +285,7 @@ public class TutorialTests
 	[Fact]
 	public void BonusFieldWithFewerThanFiveKillsSaysSoThenStillCountsThem()
 	{
-		Enter("BonusStage_Meteor");
+		StageTests.Enter("BonusStage_Meteor");
 		Read();
 		Read();
 		Read();
@@ -307,7 +299,7 @@ public class TutorialTests
 	[Fact]
 	public void FortuneFieldNeedsMoreThanFiveCoins()
 	{
-		Enter("BonusStage_Money");
+		StageTests.Enter("BonusStage_Money");
 		Read();
 		Read();
 		Assert.Equal(5, CatchCoins(5));
