@@ -84,13 +84,13 @@ public class AnimationFrameClips : MonoBehaviour
             {
                 // Idziemy po kolei ale petlami
                 ++_CurrentFrameIndex;
-                // A loop is counted on reaching the last index, before wrapping, so the last frame
+                _CurrentFrameIndex %= _Clips[_ClipIndex]._Frames.Length;
+                // A loop is counted on reaching the last index, once per pass, so the last frame
                 // of the final loop is still shown.
-                if (_CurrentFrameIndex >= (_Clips[_ClipIndex]._Frames.Length-1))
+                if (_CurrentFrameIndex == (_Clips[_ClipIndex]._Frames.Length-1))
                 {
                     ++_ClipLoop;
                 }
-                _CurrentFrameIndex %= _Clips[_ClipIndex]._Frames.Length;
             }
             else
             {
@@ -133,10 +133,10 @@ public class AnimationFrameClips : MonoBehaviour
 
     void MoveTexture()
     {
-        // Column is frame modulo _FramesX and row is frame / _FramesY; e.g. frame 5 on a 4x4 sheet
+        // Column is frame modulo _FramesX and row is frame / _FramesX; e.g. frame 5 on a 4x4 sheet
         // gives offset (0.25, 0.25).
         float offsetX = _CurrentFrame % _FramesX * _ScaleX;
-        float offsetY = _CurrentFrame / _FramesY * _ScaleY;
+        float offsetY = _CurrentFrame / _FramesX * _ScaleY;
         renderer.material.mainTextureOffset = new Vector2(offsetX, offsetY);
     }
 

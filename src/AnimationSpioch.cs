@@ -55,7 +55,7 @@ public class AnimationSpioch : MonoBehaviour
         float offsetX = _CurrentFrame % _FramesX * _ScaleX;
         // Row is flipped by 1 - row, so row 0 gets offset _ScaleY; this covers the sheet only when
         // it has two rows.
-        float offsetY = (1 - (_CurrentFrame/_FramesY)) * _ScaleY;
+        float offsetY = (1 - (_CurrentFrame/_FramesX)) * _ScaleY;
 
         renderer.material.mainTextureOffset = new Vector2(offsetX, offsetY);
     }

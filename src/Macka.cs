@@ -75,6 +75,12 @@ public class Macka : MonoBehaviour
 
         m_COMeshFilter.mesh = m_COMesh;
 	}
+
+	void OnDestroy()
+	{
+		// The mesh was made in Awake, so it goes with the object.
+		Destroy(m_COMesh);
+	}
 	
 	// Use this for initialization
 	void Start ()
@@ -89,8 +95,9 @@ public class Macka : MonoBehaviour
 
 		Vector3 l_vLineWidth = Vector3.left * _KonarSzerokosc;
 
-		Vector3 l_vLeft = transform.position + l_vLineWidth;
-		Vector3 l_vRight = transform.position - l_vLineWidth;
+		// Vertices are local to the mesh, so the ribbon starts at the object's own origin.
+		Vector3 l_vLeft = l_vLineWidth;
+		Vector3 l_vRight = -l_vLineWidth;
 		
         InitGalaz(0, l_vLeft, l_vRight, l_nextVect, l_vLineWidth, 0, 0.2f);
 	}

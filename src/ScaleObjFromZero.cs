@@ -71,7 +71,9 @@ public class ScaleObjFromZero : MonoBehaviour
 
 	void Init()
 	{
-		// A ScaleTime of zero disables scaling and avoids dividing by zero below.
+		// A ScaleTime of zero disables scaling, leaving the object at its full size, and avoids
+		// dividing by zero below.
+		m_fScale = BasicSpriteScale;
 		if (ScaleTime == 0.0f)
 			enabled = false;
 		else
@@ -85,12 +87,11 @@ public class ScaleObjFromZero : MonoBehaviour
 				m_vScaleSpeed = m_vBasicScale/m_fTimer;
 			}
 			
-			m_fScale = BasicSpriteScale;
 			if (ScaleSprite)
 				m_fScaleSpeed= BasicSpriteScale/m_fTimer;
 		}
 		
-		if (!m_bWasLoad)
+		if (!m_bWasLoad && ScaleTime != 0.0f)
 		{
 			if (ScaleObject)
 				m_COTransform.localScale = Vector3.zero;
@@ -153,6 +154,8 @@ public class ScaleObjFromZero : MonoBehaviour
 		m_fScale = 0;
 		m_fTimer = 0;
 		m_bWasLoad = false;
+		// Growth that already finished has disabled the component; it runs again from zero.
+		enabled = true;
 		
 		Init();
 	}

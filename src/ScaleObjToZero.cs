@@ -98,6 +98,7 @@ public class ScaleObjToZero : MonoBehaviour
 		SecurePrefs.SetFloat(strObjectName + "SOLocalScaleY", m_COTransform.localScale.y);
 		SecurePrefs.SetFloat(strObjectName + "SOLocalScaleZ", m_COTransform.localScale.z);
 		SecurePrefs.SetFloat(strObjectName + "SOTimer", m_fTimer);
+		SecurePrefs.SetFloat(strObjectName + "SOScale", m_fScale);
 	}
 		
 	/// <summary>
@@ -111,10 +112,12 @@ public class ScaleObjToZero : MonoBehaviour
 		vScale.z = SecurePrefs.GetFloat(strObjectName + "SOLocalScaleZ", 0.0f);
 		m_COTransform.localScale = vScale;
 		m_fTimer = SecurePrefs.GetFloat(strObjectName + "SOTimer", 0.0f);
+		m_fScale = SecurePrefs.GetFloat(strObjectName + "SOScale", 0.0f);
 		
 		SecurePrefs.DeleteKey(strObjectName + "SOLocalScaleX");
 		SecurePrefs.DeleteKey(strObjectName + "SOLocalScaleY");
 		SecurePrefs.DeleteKey(strObjectName + "SOLocalScaleZ");
 		SecurePrefs.DeleteKey(strObjectName + "SOTimer");
+		SecurePrefs.DeleteKey(strObjectName + "SOScale");
 	}
 }

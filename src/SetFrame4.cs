@@ -18,7 +18,7 @@ public class SetFrame4 : MonoBehaviour
 	public float _MinPitch = 0.5f;
 	public float _MaxPitch = 1.0f;
 
-    private float m_fAnimSpeed = 1.0f;
+    private System.Collections.Generic.Dictionary<string, float> m_tAnimSpeeds = new System.Collections.Generic.Dictionary<string, float>();
 
     void Awake()
     {
@@ -93,9 +93,10 @@ public class SetFrame4 : MonoBehaviour
         {
             foreach (AnimationState state in animation)
             {
-                // Only the speed of the last state iterated is kept, and every state gets that one
-                // speed back on resume.
-                m_fAnimSpeed = state.speed;
+                // Each state keeps its own speed; a second pause finds the states stopped and keeps
+                // the speeds saved by the first.
+                if (state.speed != 0.0f)
+                    m_tAnimSpeeds[state.name] = state.speed;
                 state.speed = 0.0f;
             }
         }
@@ -103,7 +104,8 @@ public class SetFrame4 : MonoBehaviour
         {
             foreach (AnimationState state in animation)
             {
-                state.speed = m_fAnimSpeed;
+                if (m_tAnimSpeeds.ContainsKey(state.name))
+                    state.speed = m_tAnimSpeeds[state.name];
             }
         }
     }

@@ -183,6 +183,21 @@ public class MenuTests
 		Assert.True(Play.Until(() => ShownAchievement() == null, 4f));
 	}
 
+	[Fact]
+	public void TheSleepyheadPlaysEveryCellOfItsSheetAndTheTentacleGrowsFromWhereItStands()
+	{
+		ToMenu();
+		Material sheet = GameObject.Find("Spioch").renderer.material;
+		HashSet<(float, float)> cells = new HashSet<(float, float)>();
+		Play.Until(() => cells.Add((sheet.mainTextureOffset.x, sheet.mainTextureOffset.y)) && cells.Count == 8, 12f);
+		Assert.Equal(8, cells.Count);
+		Assert.All(cells, c => Assert.True(c.Item1 >= 0f && c.Item1 < 1f && c.Item2 >= 0f && c.Item2 < 1f, c.ToString()));
+
+		Transform tentacle = GameObject.Find("Macka").transform;
+		Vector3[] v = tentacle.GetComponent<MeshFilter>().sharedMesh.vertices;
+		Assert.True(Vector3.Distance(tentacle.TransformPoint((v[0] + v[1]) * 0.5f), tentacle.position) < 0.01f);
+	}
+
 	#region helpers
 	/// <summary>A first launch with the given keys already saved, on to the menu once the title has faded.</summary>
 	public static void ToMenu(params (string key, object value)[] keys)
