@@ -22,7 +22,6 @@ public class FXTowerSell : MonoBehaviour
 	void Start ()
 	{
 		m_COTransform = transform;
-		m_COMesh = new Mesh();
 
 		// Y grows by MaxScale in total over ActiveTime; defaults add 0.05 per second for 2 s.
 		m_fDeltaScale = MaxScale / ActiveTime;

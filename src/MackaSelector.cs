@@ -172,6 +172,12 @@ public class MackaSelector : MonoBehaviour {
 		enabled = false;
 		UpdateVertex();
 	}
+
+	void OnDestroy()
+	{
+		// The mesh was made in Awake, so it goes with the object.
+		Destroy(m_COMesh);
+	}
 	
 	// --------------------------------------------------
 	// ustawia czy galaz ma sie pokazac czy schowac

@@ -43,6 +43,12 @@ public class MyProgressBar : MonoBehaviour
 			Build();
 		}
 	}
+
+	void OnDestroy()
+	{
+		// The mesh was made here at runtime, so it goes with the bar.
+		Destroy(mesh);
+	}
 	void Build ()
 	{
 		// Value is written back clamped, so out-of-range inspector or script values are stored as

@@ -32,6 +32,8 @@ public class StarProgress : MonoBehaviour
     {
         if (m_vGOActive)
             Destroy(m_vGOActive);
+        if (m_vGONotActive)
+            Destroy(m_vGONotActive);
 
         // Inactive stars get a random roll of 0 to 358 degrees.
         m_vGONotActive = Instantiate(_NotActive, Vector3.zero, Quaternion.Euler(0.0f, 0.0f, Random.Range(0, 359))) as GameObject;
@@ -41,6 +43,13 @@ public class StarProgress : MonoBehaviour
         // this object.
         m_vGONotActive.transform.parent = null;
         m_vGONotActive.transform.localScale *= fScale;
+    }
+
+    void OnDestroy()
+    {
+        // The inactive star is not a child, so it does not go with this object by itself.
+        if (m_vGONotActive)
+            Destroy(m_vGONotActive);
     }
 
     void OnDrawGizmos()
