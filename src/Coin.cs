@@ -273,7 +273,9 @@ public class Coin : MonoBehaviour
                 m_PrivateData.m_fFlyTimer = 0.0f;
                 m_PrivateData.m_vPosition = m_PrivateData.m_vFIStartPos +
                                                     m_PrivateData.m_vFIDeltaPos;
-                m_PrivateData.m_eCoinState = ECoinState.STATE_ACTIVE;
+                // A coin whose blinking ran out on this tick keeps fading out.
+                if( m_PrivateData.m_eCoinState != ECoinState.STATE_FADE_OUT )
+                    m_PrivateData.m_eCoinState = ECoinState.STATE_ACTIVE;
 
                 m_PrivateData.m_fCurrFallDist *= DampingFallDist;
                 if( m_PrivateData.m_fCurrFallDist >= MinFallDist )
@@ -362,6 +364,8 @@ public class Coin : MonoBehaviour
         if( !Level.instance.GetCoinMask( m_COTransform.position ) )
         {
             m_PrivateData.m_eCoinState = ECoinState.STATE_FADE_OUT;
+            // No lifetime is left to a lost coin, so the end of a bonus stage does not lose it again.
+            m_PrivateData.m_ActiveTime = 0.0f;
             // Removing the collider stops further taps, so EvMouseLBClick cannot fire on a lost
             // coin.
             Destroy( collider );
@@ -477,6 +481,7 @@ public class Coin : MonoBehaviour
 
         m_PrivateData.m_vFIDeltaPos = m_PrivateData.m_vPosition - m_PrivateData.m_vFIStartPos;
         m_PrivateData.m_vPosition = m_PrivateData.m_vFIStartPos;
+        m_PrivateData.m_fFlyTimer = FlyTime;
 
         m_COTransform.position = m_PrivateData.m_vPosition;
 

@@ -174,9 +174,8 @@ public class Gem : MonoBehaviour
             case EGemState.FLY_SCALE_IN_TO_POSITION:
                 {
                     UpdateFlyScaleInToPosition();
-                    // The timer here runs from m_fTimeFlyFromPool (0.5) while the divisor is
-                    // m_fTimeScaleIn (0.4), so the factor starts at 1 - 0.5/0.4 = -0.25 and
-                    // reaches the full basic scale when the timer hits zero.
+                    // The timer runs down from m_fTimeScaleIn, so the factor grows from zero to
+                    // the full basic scale when the timer hits zero.
                     Scale = (1.0f - m_fTimer / m_fTimeScaleIn) * m_fBasicScale;
                     m_COTransform.localScale = new Vector3(Scale, Scale, Scale);
                 }
@@ -535,7 +534,7 @@ public class Gem : MonoBehaviour
     {
         m_COTransform.position = m_COParentMonster.Position;
         m_eGemState = EGemState.FLY_SCALE_IN_TO_POSITION;
-        m_fTimer = m_fTimeFlyFromPool;
+        m_fTimer = m_fTimeScaleIn;
         Vector3 vDestOffsetDir = new Vector3(1.0f, 0.0f, 0.0f);
         // The landing point is one unit from the boss in a random horizontal direction.
         m_vFlyDestPos = m_COParentMonster.Position + Quaternion.Euler(0, Random.Range(0.0f, 360.0f), 0) * vDestOffsetDir;

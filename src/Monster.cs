@@ -292,9 +292,8 @@ public class Monster : MonoBehaviour
         m_PrivateData.m_fV0 = Mathf.Sqrt(2f * 9.81f * m_PrivateData.m_fMaxJump);
         m_PrivateData.m_fJumpV = m_PrivateData.m_fV0;
 
-        // Inspector speeds are divided by 100 here. Because ResetData copies the already divided
-        // values from another instance and then calls Awake again, a recycled monster gets divided
-        // a second time.
+        // Inspector speeds are divided by 100 here. ResetData copies both from the template
+        // monster before calling Awake again, so a recycled monster is divided once too.
         splineSpeed /= 100f;
         _MinSpeed /= 100f;
 
@@ -1201,9 +1200,10 @@ public class Monster : MonoBehaviour
     
     public void EvPauseDisabled()
     {
-        // Resuming restores the previous state. This is the same field used for lightning hits and
-        // entering.
-        m_PrivateData.m_eMonsterState = m_PrivateData.m_eMonsterPrevState;
+        // Resuming restores the previous state only over a PAUSE state; the same field holds the
+        // state before a lightning hit or entry, and the pause itself changes no state.
+        if (m_PrivateData.m_eMonsterState == EMonsterState.PAUSE)
+            m_PrivateData.m_eMonsterState = m_PrivateData.m_eMonsterPrevState;
 		if(m_COScaleFromZero)
 		{
 			m_COScaleFromZero.enabled = true;
@@ -1254,11 +1254,15 @@ public class Monster : MonoBehaviour
         }
 
 		// Scale-in is saved only while it is still running. Load treats a missing flag as finished
-		// and removes the component.
+		// and removes the component, so a flag left by an earlier save goes.
 		if ((m_COScaleFromZero) && (m_COScaleFromZero.enabled))
 		{
             SecurePrefs.SetInt(strMonsterName + "ScaleObj", System.Convert.ToInt32(m_COScaleFromZero.enabled));
             m_COScaleFromZero.Save(strMonsterName);
+		}
+		else
+		{
+            SecurePrefs.DeleteKey(strMonsterName + "ScaleObj");
 		}
 
         HelperClass.SaveFloatToPrefs(m_vSpeedModyficator.m_fSlow, strMonsterName + "SDSpeedModiSlow");
@@ -1319,6 +1323,7 @@ public class Monster : MonoBehaviour
         m_GOPowerUp = null;
         MonsterType = coMonster.MonsterType;
         splineSpeed = coMonster.splineSpeed;
+        _MinSpeed = coMonster._MinSpeed;
         Armor = coMonster.Armor;
         TimeScaleMonsterHit = coMonster.TimeScaleMonsterHit;
         MinScale = coMonster.MinScale;
