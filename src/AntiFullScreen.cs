@@ -8,6 +8,7 @@ public class AntiFullScreen : MonoBehaviour
 		if(Application.platform != RuntimePlatform.OSXPlayer)
 		{
 			Destroy(gameObject);
+			return;
 		}
 			
 		DontDestroyOnLoad(gameObject);

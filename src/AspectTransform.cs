@@ -45,7 +45,7 @@ public class AspectTransform : MonoBehaviour
 		// Height over width, so portrait screens give values below 1 and landscape above 1;
 		// 1136x640 gives 1.775, rounded to 1.78.
 		float fAspect = (float)Screen.height / (float)Screen.width;
-		fAspect = (float)System.Math.Round((double)fAspect, 2);
+		fAspect = (float)System.Math.Round((decimal)fAspect, 2);
 		if(current_aspect != fAspect)
 			SwitchTo( fAspect );
 	}

@@ -48,7 +48,7 @@ public class CamAspectTransform : MonoBehaviour
 		// Set in Awake so other components reading _Aspect in their Start already see a rounded
 		// ratio instead of zero.
 		_Aspect = (float)Screen.height / (float)Screen.width;
-		_Aspect = (float)System.Math.Round((double)_Aspect, 2);
+		_Aspect = (float)System.Math.Round((decimal)_Aspect, 2);
 	}
 	// Use this for initialization
 	void Start ()
@@ -61,7 +61,7 @@ public class CamAspectTransform : MonoBehaviour
 	{	   
 		// Recomputed every frame so rotation or window resizing is picked up without a restart.
 		_Aspect = (float)Screen.height / (float)Screen.width;
-		_Aspect = (float)System.Math.Round((double)_Aspect, 2);
+		_Aspect = (float)System.Math.Round((decimal)_Aspect, 2);
 		if(current_aspect != _Aspect )
 			SwitchTo( _Aspect );
 	}

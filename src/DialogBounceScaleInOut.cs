@@ -63,8 +63,10 @@ public class DialogBounceScaleInOut : DialogScaleInOut
 			if (_EvHidingEnd != null)
 				_EvHidingEnd();
 
-			// Deactivation happens after scale out, and Visible = true reactivates it.
-			gameObject.SetActiveRecursively(false);
+			// Deactivation happens after scale out, unless the callback showed it again; Visible =
+			// true reactivates it.
+			if (m_eState == EState.HIDE_SCALE)
+				gameObject.SetActiveRecursively(false);
 		}
 	}
 	

@@ -112,13 +112,17 @@ public class DialogFadeInOut : DialogInOut
             SetBlend(0f);
             m_eState = EState.HIDE_GLOW;
 
-            // The callback runs before deactivation, so listeners can still reach the object.
+            // The callback runs before deactivation, so listeners can still reach the object; one
+            // that shows it again keeps it active.
             if (_EvHidingEnd != null)
             {
                 _EvHidingEnd();
             }
 
-            gameObject.SetActiveRecursively(false);
+            if (m_eState == EState.HIDE_GLOW)
+            {
+                gameObject.SetActiveRecursively(false);
+            }
         }
     }
 
@@ -161,9 +165,8 @@ public class DialogFadeInOut : DialogInOut
     {
         if (bVisible)
         {
-            // This passes _MaxBlend, so alpha becomes _MaxBlend squared; with a max of 1 it is the
-            // same as the end of a fade-in.
-            SetBlend(_MaxBlend);
+            // Full blend, so alpha is _MaxBlend, the same as the end of a fade-in.
+            SetBlend(1f);
             m_eState = EState.ACTIVE_GLOW;
             gameObject.SetActiveRecursively(true);
             // Sets the timer to match the state, so a later fade starts from fully shown or fully

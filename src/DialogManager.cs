@@ -59,6 +59,8 @@ public class DialogManager : TSingleton< DialogManager >
 	{
 	    if( m_vDialogs.ContainsKey( strDialogName ) )
 		{
+			// A destroyed dialog leaves the opened list and the focus as a hidden one does.
+			EvDialogEndHiding( strDialogName );
 			m_vDialogs.Remove( strDialogName );
 		}
 	}

@@ -57,7 +57,9 @@ public class DialogMoveFromToLinear : DialogInOut
     
     void Start () 
     {
-        SetVisible( !_HideOnAwake );
+        // A dialog already shown by another script's Start keeps moving in.
+        if( m_eState == EState.HIDE )
+            SetVisible( !_HideOnAwake );
     }
     
     // Update is called once per frame

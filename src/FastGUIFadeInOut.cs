@@ -60,6 +60,8 @@ public class FastGUIFadeInOut : MonoBehaviour {
 
                 if (m_eObjState == EObjState.ACTIVE || m_eObjState == EObjState.FADE_IN) {
                     m_eObjState = EObjState.FADE_OUT;
+                    // ShowObj turns the component off, so the fade needs it on again.
+                    enabled = true;
                 }
             }
         }
@@ -119,18 +121,20 @@ public class FastGUIFadeInOut : MonoBehaviour {
             m_fTimer = 0.0f;
             m_eObjState = EObjState.HIDE;
 
-            switch (_FadeOutAction) {
-                case EFadeOutAction.ACTIVE_FALSE:
-                    gameObject.SetActiveRecursively(false);
-                    break;
-                case EFadeOutAction.ENABLED_FALSE:
-                    enabled = false;
-                    break;
-            }
-
-            // Sent after the object is turned off; listeners on an inactive object may not receive
-            // it.
+            // Sent before the object is turned off, since an inactive object receives no messages;
+            // a listener that starts a new fade keeps it on.
             gameObject.SendMessage("EvFadeOutEnd", SendMessageOptions.DontRequireReceiver);
+
+            if (m_eObjState == EObjState.HIDE) {
+                switch (_FadeOutAction) {
+                    case EFadeOutAction.ACTIVE_FALSE:
+                        gameObject.SetActiveRecursively(false);
+                        break;
+                    case EFadeOutAction.ENABLED_FALSE:
+                        enabled = false;
+                        break;
+                }
+            }
         }
 
 

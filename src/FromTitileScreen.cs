@@ -43,10 +43,10 @@ public class FromTitileScreen : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Driven by OnGUI, which can run several times a frame, so the fade can advance faster than
-	/// real time.
+	/// Driven by Update, once a frame, so the fades last TimeFadeOut each; OnGUI runs several
+	/// times a frame.
 	/// </summary>
-	void OnGUI()
+	void Update()
 	{
 		UpdateFadeOut();
 		if(m_bUpdateWhite)

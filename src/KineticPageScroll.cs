@@ -11,6 +11,8 @@ public class KineticPageScroll : KineticScrollBase
 	
 	private bool m_bLastMoved;
 	
+	private float m_fLastValue;
+	
 	/// <summary>
 	/// While idle or in auto mode, the scroll eases toward CurrentPage * PageWidth; e.g. page 2,
 	/// width 1.5 gives 3.
@@ -46,6 +48,11 @@ public class KineticPageScroll : KineticScrollBase
 			m_bLastMoved = true;
 		else
 			m_bLastMoved = false;
+		
+		// A release that reports no movement takes its direction from the last moved frame.
+		if ( bEndMove && fValue == 0 )
+			fValue = m_fLastValue;
+		m_fLastValue = fValue;
 		
 		
 		if ( bEndMove )

@@ -184,9 +184,8 @@ public class MenuMonsterEye : MonoBehaviour {
 			m_eDestEyeState = EEyeState.IN_CENTER;
 			m_vStartPos = transform.position;
 			m_vDestPos = m_vInitPos - m_vStartPos;
-			// The timer starts full, so the next Update jumps the eye straight to the centre
-			// instead of animating the return.
-			m_fTimer = _EyeMoveTime;
+			// The timer starts empty, so the return to the centre is animated over _EyeMoveTime.
+			m_fTimer = 0;
 			break;
 		}
 	}

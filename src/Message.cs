@@ -34,14 +34,13 @@ public class Message : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Takes a Component but the list holds GameObjects, so Remove here matches nothing unless the
-	/// object stored equals it.
+	/// Takes a Component; the list holds GameObjects, so its GameObject is removed.
 	/// </summary>
 	public void StopListen (string listenerType, Component component)
 	{
 		if (listeners[listenerType] != null) 
 		{
-			((ArrayList)listeners[listenerType]).Remove(component);
+			((ArrayList)listeners[listenerType]).Remove(component.gameObject);
 		}
 	}
 	

@@ -266,9 +266,9 @@ public class	StageSelector: MonoBehaviour
 	//------------------------------------------------------------------------
 	private	bool	CheckHitPlanetIcon(RaycastHit hit)
 	{
-		// Icons are selectable only when nothing is selected; a hit on an icon while one is
-		// selected is still consumed here and returns true.
-		if (!m_COPlanetIcon && hit.collider.gameObject.tag == "PlanetIcon")
+		// Icons are selectable only when nothing is selected; a hit on another icon while one is
+		// shown hides it, and any hit on an icon is consumed here and returns true.
+		if (hit.collider.gameObject.tag == "PlanetIcon")
 		{
 			if (m_GOPlanetIcon != hit.collider.gameObject)
 			{

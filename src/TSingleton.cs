@@ -32,11 +32,12 @@ public class TSingleton<T> : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Any instance being destroyed clears the static reference, including a duplicate that was
-	/// never registered.
+	/// Only the registered instance clears the static reference; a duplicate being destroyed leaves
+	/// it.
 	/// </summary>
 	public void OnDestroy()
 	{
-		ms_Singleton = null;
+		if( ((object)ms_Singleton) == ((object)this) )
+			ms_Singleton = null;
 	}
 }

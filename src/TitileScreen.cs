@@ -37,7 +37,9 @@ public class TitileScreen : MonoBehaviour
         // Ustawianie i szukanie planety do załadowania
         SecurePrefs.SetString("LoadingStageName", string.Empty);
 
-        _GUITexture.texture = TitleImages[m_nActiveImg];
+        // An empty list shows nothing and goes on to the loading screen from the first update.
+        if (TitleImages.Length > 0)
+            _GUITexture.texture = TitleImages[m_nActiveImg];
 
         // Square inset the width of the screen, centred vertically, e.g. 480x800 gives y = 160.
         _GUITexture.pixelInset = new Rect(0, (Screen.height - Screen.width) / 2,
@@ -49,10 +51,10 @@ public class TitileScreen : MonoBehaviour
 	
 	
     /// <summary>
-    /// Runs in OnGUI, which can be called several times per frame, so the timers may advance faster
-    /// than real time.
+    /// Runs in Update, once a frame, so the timers follow real time; OnGUI can be called several
+    /// times per frame.
     /// </summary>
-    void OnGUI()
+    void Update()
     {
         if (Input.GetKeyUp(KeyCode.Escape))
         {

@@ -25,7 +25,7 @@ public class PlanetTests
 		Assert.Null(MenuTests.TextShown("HiScore"));
 		Assert.Null(GameObject.Find("ButtonStartStage"));
 
-		// A tap while a stage is chosen puts it away; the next one chooses.
+		// A tap on another stage while one is chosen puts it away; the next one chooses.
 		Player.Tap("TowerStage_Tesla");
 		Player.Wait(0.5f);
 		Player.Tap("TowerStage_Tesla");
@@ -43,6 +43,9 @@ public class PlanetTests
 		Assert.Equal("Mountain\nSettlement", MenuTests.TextShown("StageName"));
 		Assert.Equal("1500", MenuTests.TextShown("HiScore"));
 		Assert.Equal("Rank: 1", MenuTests.TextShown("StageRank"));
+		// A tap on the chosen stage keeps it chosen.
+		Player.Tap("Stage1.1");
+		Player.Wait(0.5f);
 		Player.Tap("ButtonStartStage");
 		Assert.True(Play.Until(() => Application.loadedLevelName == "GUIpanel" && MenuTests.TextShown("StageName") == "Mountain\nSettlement", 6f));
 	}
