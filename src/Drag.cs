@@ -79,9 +79,8 @@ public class Drag : MonoBehaviour
 		m_fTimer = _MoveTime;
 
 		m_GODragObject.transform.position = Camera.main.ScreenToWorldPoint( new Vector3( vScreenPos.x, vScreenPos.y, Camera.main.transform.position.y ) );
-		// Only the z of this is used later, as the screen depth; it comes from the vector
-		// converted from vScreenPos, whose z is 0.
-		screenSpace = vScreenPos;
+		// Only the z of this is used later, as the screen depth of the tower just placed.
+		screenSpace = Camera.main.WorldToScreenPoint( m_GODragObject.transform.position );
 	}
 
 	public bool IsDragingTower()

@@ -33,14 +33,14 @@ public class FadeInOutObj : MonoBehaviour {
     FastGUITextureC m_COFastGUI;
 
     /// <summary>
-    /// The getter returns true only in HIDE, so it reads as "is hidden"; the setter's true starts a
-    /// fade-in and false a fade-out.
+    /// The getter returns false only in HIDE; the setter's true starts a fade-in and false a
+    /// fade-out.
     /// </summary>
     public bool Visible {
         get {
             if (m_eObjState == EObjState.HIDE)
-                return true;
-            return false;
+                return false;
+            return true;
         }
 
         set {

@@ -41,8 +41,8 @@ public class FadeInOutTowerIcon : MonoBehaviour {
     public bool Visible {
         get {
             if (m_eObjState == EObjState.HIDE)
-                return true;
-            return false;
+                return false;
+            return true;
         }
 
         set {

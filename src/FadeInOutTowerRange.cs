@@ -143,8 +143,9 @@ public class FadeInOutTowerRange : MonoBehaviour {
     public void FadeOut() {
 
         if (m_eState == EState.FADE_IN) {
-            // Starts the fade-out at timer alpha × time, so alpha 1 starts at the end.
-            m_fTimer = m_Color.a * m_fTimeFadeOut;
+            // Maps current alpha to fade-out time so the fade-out continues from it; e.g. alpha 0.6
+            // with 1 s gives timer 0.4.
+            m_fTimer = (1.0f - m_Color.a) * m_fTimeFadeOut;
             m_eState = EState.FADE_OUT;
         }
         else if (m_eState == EState.ACTIVE) {

@@ -80,14 +80,13 @@ public class GUICamera : MonoBehaviour
 
         public GameObject GetActiveTower(string strTowerName)
         {
-            Dictionary<GameObject, GUITowerButton>.Enumerator it = m_vAllIcons.GetEnumerator();
-            while (it.MoveNext())
+            for (int nButton = 0; nButton < m_vActiveIcons.Count; nButton++)
             {
-                // Icons are matched by prefab name, not by reference. The first icon with that
-                // name wins, and the order of Dictionary enumeration is not defined.
-                if (it.Current.Value.AvailableTower.name == strTowerName)
+                // Icons are matched by prefab name, not by reference. The first active icon with
+                // that name wins.
+                if (m_vActiveIcons[nButton].AvailableTower.name == strTowerName)
                 {
-                    return it.Current.Value.AvailableTower;
+                    return m_vActiveIcons[nButton].AvailableTower;
                 }
             }
 

@@ -341,7 +341,7 @@ public class PowerUpManager : TSingleton<PowerUpManager>
 		// Clearing the prefab reference is what stops SavePowerUps from writing this power.
 		m_COPowerUpSlowData._SlowCloud = null;
 		if(EventPowerUpEnded != null)
-			EventPowerUpEnded(PowerUpStage.EPowerUp.STORM_CLOUD);
+			EventPowerUpEnded(PowerUpStage.EPowerUp.SLOW_CLOUD);
 	}
 #endregion
 	
@@ -661,10 +661,9 @@ public class PowerUpManager : TSingleton<PowerUpManager>
 			}
 		}
 		
-		// The field is set directly, bypassing EarthquakeEnabled, so the pause button lock and the
-		// particle emission are left unchanged.
+		// Stopping the quake also frees the pause button and ends its particle emission.
 		m_bMoneyRainEnabled = false;
-		m_bEarthquakeEnabled = false;
+		StopPowerEarthquake();
 		m_bMeteorShowerEnabled = false;
 	}
 	

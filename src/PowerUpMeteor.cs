@@ -21,6 +21,7 @@ public class PowerUpMeteor : MonoBehaviour
 	Vector3 m_vVecShadow = new Vector3 (1, 0, -1);
 	
 	float m_fFlyTimer;
+	float m_fFlyTime;
 	float m_fFadeTimer = 0.5f;
 	
 	GameObject m_GOFxFlames;
@@ -119,7 +120,7 @@ public class PowerUpMeteor : MonoBehaviour
 	{
 		// The shadow starts at the full fly distance along the shadow direction and closes in to
 		// zero as the timer runs out.
-		float temp = m_vDir.magnitude * (m_fFlyTimer / _FlyTime);
+		float temp = m_vDir.magnitude * (m_fFlyTimer / m_fFlyTime);
 		SpriteManager.instance.DrawSpriteT( m_vPostion + m_vVecUpShadow + m_vVecShadow * temp , fAlpha, _ShadowSpriteId);
 	}
 	void UpdateFallDown()
@@ -129,7 +130,7 @@ public class PowerUpMeteor : MonoBehaviour
 		if(m_fFlyTimer > 0)
 		{
 			// Fall progress from 0 to 1. Example: fly time 1 with 0.25 left gives 0.75 of the way.
-			float fT		= 1 - m_fFlyTimer / _FlyTime;
+			float fT		= 1 - m_fFlyTimer / m_fFlyTime;
 			m_vPostion	= m_vStartPos + m_vDir * fT;
 		}
 		else
@@ -149,7 +150,7 @@ public class PowerUpMeteor : MonoBehaviour
 			if(Level.instance.StageState == Level.EGameState.MODE_NORMAL)
 			{
 				System.Collections.Generic.List<MonsterManager.CMonsterDistPair> _lMonsters = new System.Collections.Generic.List<MonsterManager.CMonsterDistPair> ();
-				MonsterManager.instance.GetMonstersInRange(ref _lMonsters, base.transform.position, _MeteorRange);
+				MonsterManager.instance.GetMonstersInRange(ref _lMonsters, m_vPostion, _MeteorRange);
 			
 				if(_lMonsters.Count > 0 )
 				{
@@ -224,6 +225,7 @@ public class PowerUpMeteor : MonoBehaviour
 		 // Fly time scales with squared distance against vRightTop. Example: squared path 8,
 		 // squared vRightTop 4 and fly time 1 gives 2.
 		 m_fFlyTimer = m_vDir.sqrMagnitude / vRightTop.sqrMagnitude * _FlyTime;
+		 m_fFlyTime = m_fFlyTimer;
 	}
 	
 	public void Save (string strCoinName)

@@ -207,6 +207,31 @@ public class PowerUpTests : System.IDisposable
 	}
 
 	[Fact]
+	public void AnEarthquakeLetGoOverTheSummaryStopsWhenTheStageIsPlayedAgain()
+	{
+		Enter("Stage2.1");
+		Player.Drag("Icon Tower Red", "TowerPlace1");
+		Catch(20f, PowerUpStage.EPowerUp.EARTHQUAKE);
+
+		// The button is held till the stage's summary shows and let go on the field.
+		Engine.SetMousePosition(Player.ScreenPoint(Button(PowerUpStage.EPowerUp.EARTHQUAKE).name));
+		Player.Frame();
+		Engine.SetMouseButton(0, true);
+		Player.Frame();
+		Engine.SetMousePosition(Player.ScreenPoint(At(Vector3.zero)));
+		Assert.True(Play.Until(() => GUICamera.instance.IsEndGameMenuVisible(), 60f));
+		Engine.SetMouseButton(0, false);
+		Player.Frame();
+		Assert.True(GUICamera.instance.LockBtnPause);
+
+		Player.Wait(1f);
+		StageTests.TapOn(StageTests.EndDialogButton("ButtonReset"));
+		Assert.True(Play.Until(() => WaveManager.instance.GetWave(0).IsActivated, 1f));
+		Assert.False(GUICamera.instance.LockBtnPause);
+		Assert.All(PowerUpManager.singleton.GetComponentsInChildren<ParticleEmitter>(), e => Assert.False(e.emit));
+	}
+
+	[Fact]
 	public void UpgradeAllTowersGivesEveryStandingTowerItsNextLevelForNothing()
 	{
 		Enter("Stage2.3");

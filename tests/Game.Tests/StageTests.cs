@@ -233,6 +233,23 @@ public class StageTests
 	}
 
 	[Fact]
+	public void TowerRangeLetGoWhileFadingInFadesOutFromWhereItGot()
+	{
+		Enter();
+		Player.Drag("Icon Tower Red", "TowerPlace4");
+		Tower red = TowerOn("TowerPlace4");
+		Renderer range = red.transform.FindChild("Range").renderer;
+		Assert.True(Play.Until(() => !range.enabled, 3f));
+
+		// The tap elsewhere lands with the range two-thirds faded in.
+		TapOn(red.gameObject);
+		Player.Frame();
+		Player.Tap("Ground");
+		Assert.InRange(range.material.color.a, 0.55f, 0.65f);
+		Assert.True(Play.Until(() => !range.enabled, 1f));
+	}
+
+	[Fact]
 	public void BrainTowerResearchUnlocksTheNewTowersIcon()
 	{
 		Enter();
