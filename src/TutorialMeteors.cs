@@ -108,14 +108,13 @@ public class TutorialMeteors : TTutorial
                 // El powerUp se acaba prematuramente.
                 TSingleton<PowerUpManager>.singleton.StopPowerMeteorShower();
 
-                // Spawning below still runs in the frame the time ran out, since the state check
-                // was made before.
                 Level.instance.StageState    = Level.EGameState.TUTORIAL;
 			}
 
             // gestion
             m_fTimeSpawnBonus += Time.deltaTime;
-            if(m_fTimeSpawnBonus >= _TimeSpawnBonus)
+            // No new power-up once the round has ended above.
+            if(m_eCurrState == EState.KILLING_MONSTERS && m_fTimeSpawnBonus >= _TimeSpawnBonus)
             {
                 // Subtracting rather than zeroing keeps the remainder; with a 3 s period and a
                 // 3.02 s total, the next spawn comes 2.98 s later.

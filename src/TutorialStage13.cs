@@ -69,8 +69,11 @@ public class TutorialStage13 : TTutorial
 	
     public void EvEndMessageShow()
     {
+        // Only messages closed after the earthquake was caught turn the pages.
+        if (!_TutorialData[0].m_bDone)
+            return;
         m_nInitTutPage++;
-        // Pages advance on every closed message from any source, until the page list is used up.
+        // Pages advance on every closed message, until the page list is used up.
         if (m_nInitTutPage < _TutorialData[0]._ThingsToDo.Length)
         {
             GUICamera.instance.ShowDialogGeneral(true, _TutorialData[0]._ThingsToDo[m_nInitTutPage], DialogGeneral.EMessageType.MESSAGE);

@@ -209,6 +209,30 @@ public class TutorialTests
 	}
 
 	[Fact]
+	public void StageThirteenRestartedOverItsEarthquakeMessageTurnsThePageOnlyAtTheNextCatch()
+	{
+		StageTests.Enter("Stage1.3");
+		Player.Drag("Icon Tower Red", "TowerPlace1");
+		Player.Drag("Icon Tower Blue", "TowerPlace3");
+		Assert.True(Play.Until(() => TapPowerUp(), 30f));
+		Assert.Equal("You caught an earthquake!", NextMessage());
+		Player.Tap("ButtonPause");
+		Player.Wait(0.5f);
+		Player.Tap("ButtonReset");
+		Player.Wait(0.5f);
+		Player.Tap("YES");
+
+		// The message left over is tapped away; nothing follows it until an earthquake is caught.
+		Assert.Equal("You caught an earthquake!", Read());
+		Assert.Null(NextMessage());
+		Player.Drag("Icon Tower Red", "TowerPlace1");
+		Player.Drag("Icon Tower Blue", "TowerPlace3");
+		Assert.True(Play.Until(() => TapPowerUp(), 30f));
+		Assert.Equal("You caught an earthquake!", Read());
+		Assert.Equal("Drag it onto the stage to shake the monsters.", Read());
+	}
+
+	[Fact]
 	public void NewMonsterButtonOpensTheMatchingHelpAndTheStageWaitsUntilItIsClosed()
 	{
 		StageTests.Enter("Stage1.1");
