@@ -235,16 +235,16 @@ public class Console : MonoBehaviour
 			GUILayout.BeginHorizontal();
 			GUILayout.Label("Min Num Tries");
 			
-			// Empty text is ignored, but any non-numeric entry makes Convert.ToInt32 throw during
-			// GUI drawing.
+			// Text that is not a whole number, empty text included, is ignored.
 			string szTemp = GUILayout.TextArea(m_nMinNumTries.ToString());
-			if(szTemp.Length > 0)
-				m_nMinNumTries = Convert.ToInt32( szTemp) ;
+			int nTemp;
+			if(int.TryParse(szTemp, out nTemp))
+				m_nMinNumTries = nTemp;
 			
 			GUILayout.Label("Max Num Tries");
 			szTemp = GUILayout.TextArea(m_nMaxNumTries.ToString());
-			if(szTemp.Length > 0)
-				m_nMaxNumTries = Convert.ToInt32( szTemp) ;
+			if(int.TryParse(szTemp, out nTemp))
+				m_nMaxNumTries = nTemp;
 			
 			GUILayout.EndHorizontal();
 			
@@ -254,23 +254,23 @@ public class Console : MonoBehaviour
 				GUILayout.Label("Cofanie Liczba Prob");
 			
 				szTemp = GUILayout.TextArea(m_nLiczbaProbCofanie.ToString());
-				if(szTemp.Length > 0)
-					m_nLiczbaProbCofanie = Convert.ToInt32( szTemp) ;
+				if(int.TryParse(szTemp, out nTemp))
+					m_nLiczbaProbCofanie = nTemp;
 				
 				GUILayout.Label("Speed Up");
 				
 				szTemp = GUILayout.TextArea(m_nPredkoscBota.ToString());
-				if(szTemp.Length > 0)
-					m_nPredkoscBota = Convert.ToInt32(szTemp );
+				if(int.TryParse(szTemp, out nTemp))
+					m_nPredkoscBota = nTemp;
 				
 				GUILayout.Label("Liczba Przejsc Gry");
 				
 				// Stored immediately; extra monsters per wave run from -0.1 at 0 playthroughs to
 				// 0.5 at 6 or more, e.g. 3 gives 0.2.
 				szTemp = GUILayout.TextArea(m_nLiczbaPrzejscGry.ToString());
-				if(szTemp.Length > 0)
+				if(int.TryParse(szTemp, out nTemp))
 				{
-					m_nLiczbaPrzejscGry = Convert.ToInt32( szTemp) ;
+					m_nLiczbaPrzejscGry = nTemp;
 					SecurePrefs.SetInt("NumFinishedGame", m_nLiczbaPrzejscGry);
 					WaveManager.instance.ExtraMonstersInWave = WaveManager.ExtraMonstersFor(m_nLiczbaPrzejscGry);
 				}
@@ -279,8 +279,9 @@ public class Console : MonoBehaviour
 		if(_EnableBot)
 		{
 			// Called every frame while the bot is on, so bot options changed in the window take
-			// effect at once.
-			GameStatus.instance.EnableBot(_EnableBot, _BotPlayPerfect, _BotSellTowers);
+			// effect at once; a scene without a stage has no game to hand them to.
+			if(GameStatus.instance)
+				GameStatus.instance.EnableBot(_EnableBot, _BotPlayPerfect, _BotSellTowers);
 			GUILayout.BeginVertical();
 			GUILayout.Space(15);
 			GUILayout.EndVertical();

@@ -496,12 +496,11 @@ public class DialogEndGame : TDialog
                            
                 }
 
-                // When COJellyBot is set, the next stage is requested at once. ButtonPressed
-                // ignores it until EvPopUpEnd has set m_bEndShowing, and m_bEndShowing was just
-                // cleared above.
+                // When COJellyBot is set, the next stage is requested at once, without waiting
+                // for EvPopUpEnd to let the buttons take presses.
                 if (GameStatus.instance.COJellyBot != null)
                 {
-                    ButtonPressed("ButtonNext");
+                    EvBtnNextPressed();
                 }
             }
             else //hiding

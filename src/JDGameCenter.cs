@@ -343,6 +343,16 @@ public class JDGameCenter : MonoBehaviour
 		SaveHiscores();
 		SaveAchievements();
 	}
+	
+	private void OnApplicationPause(bool bPause)
+	{
+		// A paused app may be ended by the system without OnApplicationQuit.
+		if (bPause)
+		{
+			SaveHiscores();
+			SaveAchievements();
+		}
+	}
 		
 	/// <summary>
 	/// Needs Game Center, a signed-in player and some network; any one missing sends calls to the
@@ -354,7 +364,7 @@ public class JDGameCenter : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Saved only on quit; entries are indexed from 0 with the count stored first.
+	/// Saved on quit and on pause; entries are indexed from 0 with the count stored first.
 	/// </summary>
 	private void SaveHiscores()
 	{

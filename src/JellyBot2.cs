@@ -708,6 +708,8 @@ public class JellyBot2 : MonoBehaviour {
 			print("m_nCurrMaxWaveKilled = " + m_nCurrMaxWaveKilled);
 			
 			m_nCurrNumTries = 0;
+			// The shortened plan is what later restarts trim back to.
+			m_nSavedActions = m_vAllSavedWaveActions.Count;
 		}//if
 		//------------------------
 		m_vCurrentActions.Clear();
@@ -851,7 +853,7 @@ public class JellyBot2 : MonoBehaviour {
 						TowerManager.instance.SellAllTypeTowers(Tower.ETowerType.TOWER_RED);	
 					}
 				}
-				else {
+				else if (m_COCurrentWave.MonstersToSpawn) {
 					monsterType = m_COCurrentWave.MonstersToSpawn.GetComponent<Monster>().MonsterType;
 				}
 				//====================================
@@ -869,7 +871,8 @@ public class JellyBot2 : MonoBehaviour {
 						//--------------------------
 						PlaceTower();
 						//--------------------------
-						if (m_COCurrentWave.MonstersToSpawn.name != "Monster Blue Slow") {
+						// A wave of only its boss has no regular monster and is bought for as any other.
+						if (!m_COCurrentWave.MonstersToSpawn || m_COCurrentWave.MonstersToSpawn.name != "Monster Blue Slow") {
 							fRand = UnityEngine.Random.value;
 							// About half the time the bot tries a second placement and falls back
 							// to upgrading the best tower that matches the wave colour, then the

@@ -45,6 +45,16 @@ public class ConsoleBotTests : System.IDisposable
 		return PowerUpTests.All<Tower>().FindAll(t => t.TowerType == eType && TowerManager.instance.GetTowerByPlace(t.TowerPlaceName) == t);
 	}
 
+	/// <summary>The player restarts the stage from the pause menu.</summary>
+	static void Restart()
+	{
+		Pause();
+		Player.Tap("ButtonReset");
+		Player.Wait(0.5f);
+		Player.Tap("YES");
+		Player.Wait(0.5f);
+	}
+
 	/// <summary>The bot's first tower sold by the player; its coins are taken at once with Take Coins.</summary>
 	static void SellTheBotsTower()
 	{
@@ -194,6 +204,26 @@ public class ConsoleBotTests : System.IDisposable
 		Assert.False(console._EnableBot);
 		Assert.Equal("Enable Bot", Console.enableBot.text);
 	}
+
+	[Fact]
+	public void TheBotLeftOnDrawsItsWindowInTheMainMenuWithoutAStage()
+	{
+		PowerUpTests.Enter(STAGE);
+		WithConsole("Enable Bot");
+		Pause();
+		Player.Tap("ButtonQuit");
+		Player.Wait(0.5f);
+		Player.Tap("YES");
+		Assert.True(Play.UntilLoaded("Planeta", 5f));
+
+		int nErrors = Engine.Errors.Count;
+		Engine.LoadLevel("MainMenu3D");
+		Player.Wait(1f);
+		// The window is up, with no game to give a bot to.
+		Assert.Contains("Console", Engine.GUIShown);
+		Assert.DoesNotContain(Engine.GUIShown, s => s.StartsWith("Max Nr Wave Killed"));
+		Assert.Equal(nErrors, Engine.Errors.Count);
+	}
 	#endregion
 
 	#region bot
@@ -214,20 +244,16 @@ public class ConsoleBotTests : System.IDisposable
 		Assert.Equal(60f, GameStatus.instance.CurrentMoney);
 		string place = Towers(Tower.ETowerType.TOWER_RED)[0].TowerPlaceName;
 
-		// A lost try (the boss gets through) starts the stage again, until a try wins it.
+		// A lost try (the boss gets through) starts the stage again, until a try wins it. Each
+		// restart writes its report and replays its plan.
+		string log = "TempLog" + STAGE + ".txt";
+		File.Delete(log);
 		Assert.True(Play.Until(() => GUICamera.instance.IsEndGameMenuVisible(), 150f));
 		Assert.True(GameObject.Find("BackgroundWon"));
 		Assert.Equal(3, Bot.MaxWaveKilled);
 		Assert.Equal(3, Bot.NumPerfects.Count);
-		int nTries = Bot.TotalNumTries;
-
-		// Played again, it writes its report and replays its plan.
-		string log = "TempLog" + STAGE + ".txt";
-		File.Delete(log);
-		Player.Tap("ButtonReset");
-		Player.Wait(0.5f);
-		Assert.Contains("Wave no: 3    perfect : 1", File.ReadAllText(log));
-		Assert.Equal(nTries + 1, Bot.TotalNumTries);
+		Assert.True(Bot.TotalNumTries > 1);
+		Assert.Contains("Wave no: 2    perfect : 1", File.ReadAllText(log));
 		Assert.Equal(place, Towers(Tower.ETowerType.TOWER_RED)[0].TowerPlaceName);
 	}
 
@@ -258,6 +284,38 @@ public class ConsoleBotTests : System.IDisposable
 			Assert.Equal(0, MonsterManager.instance.NumMonsters);
 		}
 		finally { GameStatus.EventMonsterReachedEndPath -= through; }
+	}
+
+	[Fact]
+	public void AfterSteppingBackToAnEmptyPlanTheBotDropsTheMovesOfAFailedTry()
+	{
+		PowerUpTests.Enter(STAGE);
+		Pause();
+		// One try without a newly cleared wave before the bot steps back.
+		Player.Command("type Cofanie Liczba Prob => 1");
+		try
+		{
+			Player.Click("Take Coins");
+			Player.Click("Enable Bot");
+			Player.Frame();
+			Resume();
+			Assert.True(Play.Until(() => Bot.MaxWaveKilled == 1, 40f));
+
+			// Two tries that clear nothing new: the bot steps back from the first wave to an empty
+			// plan and buys afresh.
+			Restart();
+			Restart();
+			JellyBot2.BotAction fresh = Assert.Single(Bot.WaveActions);
+
+			// That try failed too, so its move is not replayed.
+			Restart();
+			Assert.DoesNotContain(fresh, Bot.WaveActions);
+		}
+		finally
+		{
+			Console.Visible = true;
+			Player.Command("type Cofanie Liczba Prob => 20");
+		}
 	}
 
 	[Fact]
@@ -299,6 +357,18 @@ public class ConsoleBotTests : System.IDisposable
 				Assert.Equal(i, WaveManager.instance.GetWave(i).WaveID);
 		}
 		finally { GameStatus.EventWaveDestroid -= ev; }
+	}
+
+	[Fact]
+	public void TheBotBuysForABossWaveWithoutRegularMonstersAndWins()
+	{
+		PowerUpTests.Enter(STAGE);
+		// The last wave brings its boss alone.
+		WaveManager.instance.GetWave(2).MonstersToSpawn = null;
+		WithConsole("Take Coins", "Enable Bot");
+		Assert.True(Play.Until(() => GUICamera.instance.IsEndGameMenuVisible(), 150f));
+		Assert.True(GameObject.Find("BackgroundWon"));
+		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
@@ -348,9 +418,7 @@ public class ConsoleBotTests : System.IDisposable
 		Assert.True(Play.Until(() => GUICamera.instance.IsEndGameMenuVisible(), 150f));
 		Assert.Equal("Stage2.2", SecurePrefs.GetString("BotStartLevel", ""));
 
-		// The summary takes a press once it has shown the points.
-		Player.Wait(6f);
-		Player.Tap("ButtonNext");
+		// The bot goes on by itself, without a press on the summary.
 		Assert.True(Play.UntilLoaded("Planeta", 5f));
 		Assert.True(Play.Until(() => SecurePrefs.HasKey("LoadBotInLevel"), 5f));
 		Assert.True(Play.Until(() => Level.instance && Level.instance.StageName == "Stage2.2" && !SecurePrefs.HasKey("LoadBotInLevel"), 10f));

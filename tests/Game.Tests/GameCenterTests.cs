@@ -34,6 +34,16 @@ public class GameCenterTests
 		JDGameCenter.UnlockAchievement("JD_E03");
 		Assert.False(GameCenterBinding.isPlayerAuthenticated());
 
+		// Put aside, the game saves what waits, as the system may end it without a quit.
+		Player.Command("pause");
+		List<string> saved = new List<string>();
+		for (int i = 0; i < SecurePrefs.GetInt("SavedHiscoresNum", 0); i++)
+			saved.Add(SecurePrefs.GetString("SavedHiscoresName" + i, ""));
+		for (int i = 0; i < SecurePrefs.GetInt("NumCashedAch", 0); i++)
+			saved.Add(SecurePrefs.GetString("CashedAch" + i, ""));
+		Assert.Contains("id.JD.Monster.Killed", saved);
+		Assert.Contains("JD_E03", saved);
+
 		Player.Wait(1f);
 		Assert.True(GameCenterBinding.isPlayerAuthenticated());
 		Assert.True(IsCompletedOnGameCenter("JD_E03"));
