@@ -493,9 +493,9 @@ public class Gem : MonoBehaviour
                 SphereCollider COCollider = gameObject.GetComponent<SphereCollider>();
                 if (COCollider == null)
                 {
-                    SphereCollider bfff = gameObject.AddComponent<SphereCollider>();
-                    bfff.isTrigger = true;
-                    bfff.radius = BSRadius;
+                    SphereCollider coNewCollider = gameObject.AddComponent<SphereCollider>();
+                    coNewCollider.isTrigger = true;
+                    coNewCollider.radius = BSRadius;
                 }
                 SoundManager.instance.PlaySound(SoundManager.ESoundID.GEM_DROPED);
             }

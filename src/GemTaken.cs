@@ -11,7 +11,7 @@ public class GemTaken
 	public Gem	 m_COGemTaken;
 	public GemsPool m_COPool;
 	public Monster m_COParent;
-	public Gem.EGemState	m_ePrevGameState;
+	public Gem.EGemState	m_ePrevGemState;
 
 	
 	public GemTaken ()
@@ -29,7 +29,7 @@ public class GemTaken
 		
 		m_COGemTaken.transform.parent = coMonster.transform;
 		// Gem state is stored before EvMonsterCatch changes it.
-		m_ePrevGameState = m_COGemTaken.GemState;
+		m_ePrevGemState = m_COGemTaken.GemState;
 		m_COGemTaken.EvMonsterCatch (coMonster);
 	}
 	
@@ -42,7 +42,7 @@ public class GemTaken
 		m_COParent = coMonster;
 
 		m_COGemTaken.transform.parent = coMonster.transform;
-		m_ePrevGameState = m_COGemTaken.GemState;
+		m_ePrevGemState = m_COGemTaken.GemState;
 		m_COGemTaken.EvMonsterCatch (coMonster);
 	}
 		

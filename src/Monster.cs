@@ -63,7 +63,7 @@ public class Monster : MonoBehaviour
     protected GameObject m_GOPowerUp;
     protected List<CObjSlowData> m_vSlowData = new List<CObjSlowData>();
 	protected CMonsterFlyData m_MonsterFlyData = new CMonsterFlyData();
-    protected CObjSlowData m_vSpeedModyficator = new CObjSlowData(1f, 0f);
+    protected CObjSlowData m_SpeedModifier = new CObjSlowData(1f, 0f);
 	protected Transform m_COTransform;
     protected RNS m_COSpline;
     protected GameObject m_GOSpline;
@@ -552,7 +552,7 @@ public class Monster : MonoBehaviour
             }
 			
             // The fast path runs only when no bullet slows and no cloud slow are active.
-            if((m_vSlowData.Count == 0) && (m_vSpeedModyficator.m_fSlowTime <= 0f))
+            if((m_vSlowData.Count == 0) && (m_SpeedModifier.m_fSlowTime <= 0f))
             {
                 m_PrivateData.m_fSplinePos += (splineSpeed * LogicManager.deltaTime) / m_COSpline.MaxDistance;
             }
@@ -562,10 +562,10 @@ public class Monster : MonoBehaviour
                 // The cloud slow is not multiplied in. It replaces the base factor of 1, and then
                 // every active bullet slow multiplies it further. For example, cloud 0.5 with
                 // bullets 0.8 and 0.5 gives 0.2.
-                if (m_vSpeedModyficator.m_fSlowTime > 0f)
+                if (m_SpeedModifier.m_fSlowTime > 0f)
                 {
-                    m_vSpeedModyficator.m_fSlowTime -= LogicManager.deltaTime;
-                    fSlow = m_vSpeedModyficator.m_fSlow;
+                    m_SpeedModifier.m_fSlowTime -= LogicManager.deltaTime;
+                    fSlow = m_SpeedModifier.m_fSlow;
                 }
                 if(m_vSlowData.Count > 0)
                 {
@@ -679,17 +679,17 @@ public class Monster : MonoBehaviour
                     MonsterScale = m_PrivateData.m_fScale;
                 }
             }
-            if ((m_vSlowData.Count == 0) && (m_vSpeedModyficator.m_fSlowTime <= 0f))
+            if ((m_vSlowData.Count == 0) && (m_SpeedModifier.m_fSlowTime <= 0f))
             {
                 m_PrivateData.m_fSplinePos += (splineSpeed * LogicManager.deltaTime) / m_COSpline.MaxDistance;
             }
             else
             {
                 float fSlow = 1f;
-                if (m_vSpeedModyficator.m_fSlowTime > 0f)
+                if (m_SpeedModifier.m_fSlowTime > 0f)
                 {
-                    m_vSpeedModyficator.m_fSlowTime -= LogicManager.deltaTime;
-                    fSlow = m_vSpeedModyficator.m_fSlow;
+                    m_SpeedModifier.m_fSlowTime -= LogicManager.deltaTime;
+                    fSlow = m_SpeedModifier.m_fSlow;
                 }
                 if (m_vSlowData.Count > 0)
                 {
@@ -961,7 +961,7 @@ public class Monster : MonoBehaviour
 		if (!m_SkinnedMeshRenderer)
 		{
 			
-			if ((m_vSlowData.Count > 0) || (m_vSpeedModyficator.m_fSlowTime > 0f))
+			if ((m_vSlowData.Count > 0) || (m_SpeedModifier.m_fSlowTime > 0f))
 			{
 				// The cloud is scaled only when it first appears. After that, the MonsterScale
 				// setter keeps it matched to the monster.
@@ -1131,8 +1131,8 @@ public class Monster : MonoBehaviour
     /// </summary>
     public void EvStayInSlowCloud(float fSlowTime, float fSlowValue)
     {
-        m_vSpeedModyficator.m_fSlow = fSlowValue;
-        m_vSpeedModyficator.m_fSlowTime = fSlowTime;
+        m_SpeedModifier.m_fSlow = fSlowValue;
+        m_SpeedModifier.m_fSlowTime = fSlowTime;
     }
     
 	public bool EvHitByTornado(Vector3 vPosition)
@@ -1265,8 +1265,8 @@ public class Monster : MonoBehaviour
             SecurePrefs.DeleteKey(strMonsterName + "ScaleObj");
 		}
 
-        HelperClass.SaveFloatToPrefs(m_vSpeedModyficator.m_fSlow, strMonsterName + "SDSpeedModiSlow");
-        HelperClass.SaveFloatToPrefs(m_vSpeedModyficator.m_fSlowTime, strMonsterName + "SDSpeedModiSlowTime");
+        HelperClass.SaveFloatToPrefs(m_SpeedModifier.m_fSlow, strMonsterName + "SDSpeedModiSlow");
+        HelperClass.SaveFloatToPrefs(m_SpeedModifier.m_fSlowTime, strMonsterName + "SDSpeedModiSlowTime");
     }
 
     public void Load(string strMonsterName, PrivateData pPrivateData)
@@ -1296,8 +1296,8 @@ public class Monster : MonoBehaviour
             fSlowTime = HelperClass.LoadFloatFromPrefs(strMonsterName + "SDSlowTime" + i);
             m_vSlowData.Add(new CObjSlowData(fSlow, fSlowTime));
         }
-        HelperClass.LoadFloatFromPrefs(ref m_vSpeedModyficator.m_fSlow, strMonsterName + "SDSpeedModiSlow");
-        HelperClass.LoadFloatFromPrefs(ref m_vSpeedModyficator.m_fSlowTime, strMonsterName + "SDSpeedModiSlowTime");
+        HelperClass.LoadFloatFromPrefs(ref m_SpeedModifier.m_fSlow, strMonsterName + "SDSpeedModiSlow");
+        HelperClass.LoadFloatFromPrefs(ref m_SpeedModifier.m_fSlowTime, strMonsterName + "SDSpeedModiSlowTime");
 
         if (m_COScaleFromZero)
         {
@@ -1382,7 +1382,7 @@ public class Monster : MonoBehaviour
 
         m_vSlowData.Clear();
         m_MonsterFlyData = new CMonsterFlyData();
-        m_vSpeedModyficator = new CObjSlowData(1f, 0f);
+        m_SpeedModifier = new CObjSlowData(1f, 0f);
         m_vGemsTaken.Clear();
         m_vDrawOffsetSlow = new Vector3(0f, 0.01f, 0f);
 		m_bCanUpdate = false;

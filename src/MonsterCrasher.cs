@@ -45,7 +45,7 @@ public class MonsterCrasher : MonoBehaviour
 	public		float						_Health = 10;
 	//----------------------------------------
 	// lista wskaznikow na monstery ktore znajduja sie w zasiegu kursora
-	private	System.Collections.Generic.List<MonsterManager.CMonsterDistPair>	m_vMonstersInCloud
+	private	System.Collections.Generic.List<MonsterManager.CMonsterDistPair>	m_vMonstersInRange
 							= new System.Collections.Generic.List<MonsterManager.CMonsterDistPair>();
 	
 	// ========================================================== metody
@@ -167,16 +167,16 @@ public class MonsterCrasher : MonoBehaviour
 	private void	UpdateMonstersInRange()
 	{
 		// Szukanie monsterow znajdujacych sie w zasiegu kursora
-		MonsterManager.instance.GetMonstersInRange(ref m_vMonstersInCloud, transform.position, _BSRange);
-		if(m_vMonstersInCloud.Count > 0)
+		MonsterManager.instance.GetMonstersInRange(ref m_vMonstersInRange, transform.position, _BSRange);
+		if(m_vMonstersInRange.Count > 0)
 		{
 			// -------------------------------
 			// przeliczanie wyniku za kazdego trafionego monstera
 			Monster comp;
 			float fDestAromor = 0;
-			for(int i = 0; i < m_vMonstersInCloud.Count; ++i)
+			for(int i = 0; i < m_vMonstersInRange.Count; ++i)
 			{
-				comp = m_vMonstersInCloud[i].m_COObj;
+				comp = m_vMonstersInRange[i].m_COObj;
 				if( comp.DestArmor > 0)	// jesli monster nie jest juz martwy wyliczanie punktow za niego
 				{
 					fDestAromor = comp.DestArmor;
@@ -193,7 +193,7 @@ public class MonsterCrasher : MonoBehaviour
 					if(_Health <= 0)
 					{
 						// uznajemy bykaCursor za smiertelnie ranny i zmieniamy jego stan
-						m_vMonstersInCloud.Clear();
+						m_vMonstersInRange.Clear();
 						m_eBukkaState = EBukkaState.DYING;
 						gameObject.animation.Stop();
 						gameObject.animation.Play("Dead");
@@ -201,7 +201,7 @@ public class MonsterCrasher : MonoBehaviour
 					}
 				}
 			}
-			m_vMonstersInCloud.Clear();
+			m_vMonstersInRange.Clear();
 		}
 	}
 	
