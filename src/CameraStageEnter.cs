@@ -16,7 +16,7 @@ public class CameraStageEnter : MonoBehaviour
 	
 	private float m_fAspect = 1.5f;
 	
-	private Vector3 m_vCurrentPos;
+	private Vector3 m_vMoveDelta;
 	private Transform m_COTransform;
 	
 	private float m_fTimer;
@@ -29,7 +29,7 @@ public class CameraStageEnter : MonoBehaviour
 	void Awake()
 	{
 		m_COTransform = this.transform;
-		m_vCurrentPos = _MoveTo - _MoveFrom;
+		m_vMoveDelta = _MoveTo - _MoveFrom;
 	
 		// The base size is forced to 3.3, so the animation always ends at 3.3 whatever the scene
 		// set.
@@ -58,12 +58,12 @@ public class CameraStageEnter : MonoBehaviour
 			
 			// Point filtering is chosen only at exactly 1024x768.
 			if(Screen.width == 1024 && Screen.height == 768)
-				Level.instance.EnableBilinear(FilterMode.Point);
+				Level.instance.SetFilterMode(FilterMode.Point);
 			
 			this.enabled = false;
 		}
 		
-		m_COTransform.position = _MoveFrom + m_vCurrentPos * _AnimCurve.Evaluate(m_fTimer / _ShowTime);
+		m_COTransform.position = _MoveFrom + m_vMoveDelta * _AnimCurve.Evaluate(m_fTimer / _ShowTime);
 		Camera.mainCamera.orthographicSize = _StartFov + m_fDeltaFov * _AnimFov.Evaluate(m_fTimer / _ShowTime);
 	}
 	

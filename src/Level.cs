@@ -180,7 +180,7 @@ public class Level : MonoBehaviour
 			Console.instance.StartBot();
 		}
 			
-		EnableBilinear(FilterMode.Bilinear);
+		SetFilterMode(FilterMode.Bilinear);
 	}
 	
 	public void EnablePauseMenu (bool pause)
@@ -398,7 +398,7 @@ public class Level : MonoBehaviour
 		}
 	}
 	
-	public void EnableBilinear(FilterMode filterMode)
+	public void SetFilterMode(FilterMode filterMode)
   	{
 		m_COMeshRenderer.material.GetTexture("_MainTex").filterMode = filterMode;
 	}
