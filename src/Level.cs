@@ -195,7 +195,7 @@ public class Level : MonoBehaviour
 		else
 		{	
 			Time.timeScale = 1.0f;
-			m_eStageState = EGameState.MODE_NORMAL;;
+			m_eStageState = EGameState.MODE_NORMAL;
 		}
 		
 		GameStatus.instance.EvGamePaused(pause);
@@ -552,7 +552,7 @@ public class Level : MonoBehaviour
 	
 	public void EvDlgPauseBtnResumePressed ()
 	{
-		EnablePauseMenu (false);;
+		EnablePauseMenu (false);
 	}
 
 	public void EvDlgPauseBtnRestartPressed ()

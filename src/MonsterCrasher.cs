@@ -64,12 +64,12 @@ public class MonsterCrasher : MonoBehaviour
 			m_COSpline = value;
 			
 			// sprawdzanie czy RandPath
-			GoToRandPath comp = m_COSpline.gameObject.GetComponentInChildren<GoToRandPath>() as GoToRandPath;
+			GoToRandPath comp = m_COSpline.gameObject.GetComponentInChildren<GoToRandPath>();
 			// Follows chained GoToRandPath redirects until it reaches a spline that has none.
 			while(comp)
 			{
 				m_COSpline = comp.RandPath;
-				comp = m_COSpline.gameObject.GetComponentInChildren<GoToRandPath>() as GoToRandPath;
+				comp = m_COSpline.gameObject.GetComponentInChildren<GoToRandPath>();
 			}
 			// ustawienie pozycji kursora na poczatek krzywej
 			m_COTransform.position = m_COSpline.GetPosition(1.0f);
@@ -133,7 +133,7 @@ public class MonsterCrasher : MonoBehaviour
 		}
 		else
 		{
-			ReturnToRandPath ret =  m_COSpline.gameObject.GetComponent<ReturnToRandPath>() as ReturnToRandPath;;
+			ReturnToRandPath ret =  m_COSpline.gameObject.GetComponent<ReturnToRandPath>();
 			if(ret)
 			{
 				m_COSpline = ret.RandPath;

@@ -24,7 +24,7 @@ public class MonsterHealthbar : MonoBehaviour
 	void Awake()
 	{
 		// The texture holds _NumFrames rows stacked vertically, each 1/_NumFrames high.
-		m_fDeltaY = 1.0f / (float)_NumFrames;	
+		m_fDeltaY = 1.0f / _NumFrames;	
 		m_COMeshFilter = GetComponent(typeof(MeshFilter)) as MeshFilter;
 		
 		m_UV[0].x = 0; 	m_UV[0].y = 0;
@@ -44,8 +44,8 @@ public class MonsterHealthbar : MonoBehaviour
 		if(m_nLastFrame != nFrame)
 		{
 			m_nLastFrame = nFrame;
-			m_UV[0].y = (float) nFrame * m_fDeltaY;		m_UV[1].y = (float) nFrame * m_fDeltaY;
-			m_UV[2].y = (float)(nFrame + 1) * m_fDeltaY;m_UV[3].y = (float)(nFrame + 1) * m_fDeltaY;
+			m_UV[0].y = nFrame * m_fDeltaY;		m_UV[1].y = nFrame * m_fDeltaY;
+			m_UV[2].y = (nFrame + 1) * m_fDeltaY;m_UV[3].y = (nFrame + 1) * m_fDeltaY;
 			m_COMeshFilter.mesh.uv = m_UV;
 		}
 	}

@@ -98,7 +98,7 @@ public class Wave : MonoBehaviour
 			if (NumMonstersInWave == 0)
 				return 0f;
 
-			return (float)m_PrivateData.m_nKilled / (float)NumMonstersInWave;
+			return (float)m_PrivateData.m_nKilled / NumMonstersInWave;
 		}
 	}
 
