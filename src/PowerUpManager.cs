@@ -46,7 +46,7 @@ public class PowerUpManager : TSingleton<PowerUpManager>
 	
 #region MoneyRain power
 	protected float				m_fTimerMoneyRain;
-	protected float				m_fNumCoinSpawned;
+	protected float				m_fNumCoinsToSpawn;
 	protected bool				m_bMoneyRainEnabled = false;
 
 	// Info from InitPowerUpMoneyRain
@@ -206,7 +206,7 @@ public class PowerUpManager : TSingleton<PowerUpManager>
 	{	
 		m_bMoneyRainEnabled = true;
 		m_fTimerMoneyRain = m_COPowerUpMoneyRain._ActiveTime;   
-		m_fNumCoinSpawned = m_COPowerUpMoneyRain._NumCoins;
+		m_fNumCoinsToSpawn = m_COPowerUpMoneyRain._NumCoins;
 	}
 	
 	public void StopPowerMoneyRain()
@@ -224,9 +224,9 @@ public class PowerUpManager : TSingleton<PowerUpManager>
 			// still owed times the interval reaches the time left. Example: 10 coins over 5 s
 			// gives 0.5 s per coin, so the first coin falls as soon as the timer drops below 5.0
 			// and the next below 4.5. At most one coin is spawned per frame.
-			if(m_fNumCoinSpawned*(m_COPowerUpMoneyRain._ActiveTime/m_COPowerUpMoneyRain._NumCoins) >= m_fTimerMoneyRain)
+			if(m_fNumCoinsToSpawn*(m_COPowerUpMoneyRain._ActiveTime/m_COPowerUpMoneyRain._NumCoins) >= m_fTimerMoneyRain)
 			{
-				m_fNumCoinSpawned--;
+				m_fNumCoinsToSpawn--;
 				Coin cn;
 				if(m_COPowerUpMoneyRain._WholeStage)
 				{
