@@ -57,10 +57,9 @@ public class Drag : MonoBehaviour
 			curPosition = Camera.main.ScreenToWorldPoint( new Vector3( vTouchPos.x, vTouchPos.y + OffsetY, screenSpace.z ) );
 		}
 
-		Vector3 curPosition0 = curPosition;
-		HelperClass.instance.CalcPosY( ref curPosition0 );
+		HelperClass.instance.CalcPosY( ref curPosition );
 
-		PickedObj.transform.position = curPosition0;
+		PickedObj.transform.position = curPosition;
 	}
 
 	public void StartDraging(GameObject newOBJ, Vector2 vScreenPos)

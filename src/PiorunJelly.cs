@@ -83,7 +83,7 @@ public class PiorunJelly : MonoBehaviour
  {
   for(int n=0;n!=IloscZgiec;n++)
   {
-   Ctrls[n]=Vector3.Lerp(PunktA.position,PunktB,(float)n/(float)(IloscZgiec-1));
+   Ctrls[n]=Vector3.Lerp(PunktA.position,PunktB,(float)n/(IloscZgiec-1));
    bujaki[n]=Random.onUnitSphere;
    bujaki[n]*=1;
    bujaki[n].y=0;
@@ -99,7 +99,7 @@ public class PiorunJelly : MonoBehaviour
    AnimateAndDraw();
    // The first and last points stay fixed; middle points drift further the closer they are to the
    // end, so the bolt sways more away from PunktA.
-   for(int n=1;n!=IloscZgiec-1;n++) Ctrls[n]+=bujaki[n]*RandomMoveSpeed*0.03f*((float)n/(float) IloscZgiec);
+   for(int n=1;n!=IloscZgiec-1;n++) Ctrls[n]+=bujaki[n]*RandomMoveSpeed*0.03f*((float)n/IloscZgiec);
   }
   else
   {
@@ -156,7 +156,7 @@ public class PiorunJelly : MonoBehaviour
   vertices_no=0;
   triangles_no=0;
   // Step between sections along the spine in 0..1. Example: 10 sections give steps of 1/9.
-  spine_step=1f/(float)(SectionsNumber-1);
+  spine_step=1f/(SectionsNumber-1);
   Vector3 dir;
   Vector3 tempPos=Spine.GetPosition(next_step);
   Vector3 tempPos2=Spine.GetPosition(next_step+spine_step);

@@ -201,7 +201,7 @@ public class PowerUpMeteor : MonoBehaviour
 	/// </summary>
 	public void SetStartEnd(Vector3 vRightTop, float fAngle)
 	{
-		m_vDestPos	= base.transform.position;
+		m_vDestPos	= transform.position;
 		
 		
 		float a		= vRightTop.x - m_vDestPos.x;
@@ -220,7 +220,7 @@ public class PowerUpMeteor : MonoBehaviour
 		
 		m_vDir			= m_vDestPos - m_vStartPos;
 		
-		base.transform.position	= m_vPostion;
+		transform.position	= m_vPostion;
 		
 		 // Fly time scales with squared distance against vRightTop. Example: squared path 8,
 		 // squared vRightTop 4 and fly time 1 gives 2.
