@@ -76,7 +76,7 @@ public class GUIIconUpgrade : MonoBehaviour
 		
 		case EStatus.HIDING:
 		
-		// UNSCALE is taken here as the end of the hiding animation; checking it any earlier would
+		// HEAD_STATE_HIDE marks the end of the hiding animation; checking it any earlier would
 		// cut the shrink short.
 		if (_ScaleShake.getState() == ScaleShake.eHEAD_STATE.HEAD_STATE_HIDE)
 		{

@@ -39,7 +39,7 @@ public class Tower : MonoBehaviour
 	#region public fields
 	public ETowerType _TowerType;
 	public int[] TowerCost;
-	public float[] _Power;				// damage of a shot; the multiplier given by a general; a coin's money for the drop-coins tower
+	public float[] _Power;				// damage of a shot; a coin's money for the drop-coins tower
 	public float[] _Range;
 	public float[] _FireRate;			// seconds between shots (between coins for the drop-coins tower)
 	public float[] _UpgradeTime;

@@ -278,7 +278,8 @@ public class TowerManager : MonoBehaviour
 
 	/// <summary>
 	/// Works out who reaches whom: each general meets the towers in its range, each twin tower is
-	/// connected when another twin tower stands in its range. With bReportGenerals each general tells JDAchievements how many towers it met.
+	/// connected when another twin tower stands in its range. With bReportGenerals each general
+	/// tells JDAchievements how many towers it met.
 	/// </summary>
 	public void UpdateTowersLinks(bool bReportGenerals)
 	{
