@@ -240,7 +240,7 @@ public class GameStatus : MonoBehaviour
 		}
 		set
 		{
-			m_nSpeedUp = (int)Mathf.Clamp(value, 0, 99);
+			m_nSpeedUp = Mathf.Clamp(value, 0, 99);
 		}
 	}
 	
@@ -392,9 +392,9 @@ public class GameStatus : MonoBehaviour
 		m_PrivateData.m_fCurrentMoney += fValue;
 	}
 	
-	public void SetTimeBeforeDrawEndGameDialog(float m_fTime)
+	public void SetTimeBeforeDrawEndGameDialog(float fTime)
 	{
-		m_PrivateData.m_fTimeToDrawEndMenu = m_fTime;
+		m_PrivateData.m_fTimeToDrawEndMenu = fTime;
 	}
 	
 	public void EnableBot(bool bEnabled, bool bPlayPerfect, bool bSellTowers)
@@ -417,8 +417,8 @@ public class GameStatus : MonoBehaviour
 	public void EvWaveDestroid(Wave coWave)
 	{
 		//Add GemPoints for gems bonus
-		GemsPoints += 10 * m_PrivateData.m_nCurrentLife;
-		MonstersPoints += Mathf.RoundToInt(100 * coWave.PercentKilled);
+		GemsPoints += POINTS_FOR_ALL_GEMS * m_PrivateData.m_nCurrentLife;
+		MonstersPoints += Mathf.RoundToInt(POINTS_FOR_KILLED_ALL_WAVE_MONSTERS * coWave.PercentKilled);
 		if(EventWaveDestroid != null)
 			EventWaveDestroid(coWave);
 	}
@@ -453,7 +453,7 @@ public class GameStatus : MonoBehaviour
 			m_PrivateData.m_nCurrentLife -= monster.NumHoldingGems;
 		}
 		
-		if((int)monster.MonsterType < (int)Monster.EMonsterType.MAX)
+		if(monster.MonsterType < Monster.EMonsterType.MAX)
 		{
 			m_PrivateData.m_tNumMonsters[(int)monster.MonsterType]-=1;
 			if(m_PrivateData.m_tNumMonsters[(int)monster.MonsterType] == 0)
@@ -494,7 +494,7 @@ public class GameStatus : MonoBehaviour
 			CoinsManager.instance.AddPowerUp(goPowerUpStage);
 		}
 		
-		if((int)monster.MonsterType < (int)Monster.EMonsterType.MAX)
+		if(monster.MonsterType < Monster.EMonsterType.MAX)
 		{
 			m_PrivateData.m_tNumMonsters[(int)monster.MonsterType]--;
 			if(m_PrivateData.m_tNumMonsters[(int)monster.MonsterType]== 0)
@@ -514,7 +514,7 @@ public class GameStatus : MonoBehaviour
 	
 	public void EvCreateMonster(Monster monster)
 	{
-		if((int)monster.MonsterType < (int)Monster.EMonsterType.MAX)
+		if(monster.MonsterType < Monster.EMonsterType.MAX)
 		{
 			if(m_PrivateData.m_tNumMonsters[(int)monster.MonsterType] == 0)
 			{
@@ -539,7 +539,7 @@ public class GameStatus : MonoBehaviour
 	{
 		m_PrivateData.m_fCurrentMoney -= tower.TowerValue;
 		
-		if((int)tower.TowerType < (int)Tower.ETowerType.MAX)
+		if(tower.TowerType < Tower.ETowerType.MAX)
 		{
 			m_PrivateData.m_tNumTowers[(int)tower.TowerType]++;
 		}
@@ -576,7 +576,7 @@ public class GameStatus : MonoBehaviour
 		if(m_PrivateData.m_fCoinValue >= CoinsManager.instance._CoinValue)
 			m_PrivateData.m_fCoinValue -= CoinsManager.instance.CreateCoins(tower.transform.position, Vector3.forward, m_PrivateData.m_fCoinValue);
 
-		if((int)tower.TowerType < (int)Tower.ETowerType.MAX)
+		if(tower.TowerType < Tower.ETowerType.MAX)
 		{
 			m_PrivateData.m_tNumTowers[(int)tower.TowerType]--;
 		}
@@ -710,7 +710,7 @@ public class GameStatus : MonoBehaviour
 				TowersPoints = Mathf.RoundToInt(TowerManager.instance.GetAllTowersValue() * POINTS_PERCENT_TOWERS);
 				CoinsPoints = (int)((m_PrivateData.m_fCurrentMoney) * POINTS_FOR_COINS);
 				
-				m_fLifePercent = (float)m_PrivateData.m_nCurrentLife / (float)Level.instance.initLife;
+				m_fLifePercent = (float)m_PrivateData.m_nCurrentLife / Level.instance.initLife;
 				
 				int nMultiplier = Mathf.Clamp(SecurePrefs.GetInt("NumFinishedGame", 0), 0, 3) + 1;
 				
