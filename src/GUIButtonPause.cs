@@ -38,8 +38,8 @@ public class GUIButtonPause : MonoBehaviour
     {
         Vector3 vPos = transform.position;
         // Places the button 25 units in from the right and top edges given by the GUI camera.
-        vPos.x = GUICamera.instance.RTWordToScreenPos.x - 25.0f;
-        vPos.y = GUICamera.instance.RTWordToScreenPos.y - 25.0f;
+        vPos.x = GUICamera.instance.RTWordToScreenPos.x - GUICamera.ICON_HALF_SIZE;
+        vPos.y = GUICamera.instance.RTWordToScreenPos.y - GUICamera.ICON_HALF_SIZE;
 
         transform.position = vPos;
     }

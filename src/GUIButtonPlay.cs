@@ -85,8 +85,8 @@ public class GUIButtonPlay : MonoBehaviour
     {
         Vector3 vPos = transform.position;
         // Mirrors the pause button: 25 units in from the left and top edges.
-        vPos.x = GUICamera.instance.LBWordToScreenPos.x + 25.0f;
-        vPos.y = GUICamera.instance.RTWordToScreenPos.y - 25.0f;
+        vPos.x = GUICamera.instance.LBWordToScreenPos.x + GUICamera.ICON_HALF_SIZE;
+        vPos.y = GUICamera.instance.RTWordToScreenPos.y - GUICamera.ICON_HALF_SIZE;
 
         transform.position = vPos;
 

@@ -29,10 +29,10 @@ public class InitSaveGame : MonoBehaviour
 		System.Collections.IDictionaryEnumerator enumerator = StagesNames.GetStageFileNamesEnumerator();
 		while(enumerator.MoveNext())
 		{
-			SecurePrefs.SetInt(enumerator.Value.ToString()+ "State",0);
+			SecurePrefs.SetInt(enumerator.Value.ToString()+ "State",(int)PlanetStageIcon.EStageStatus.STAGE_STATE_HIDE);
 		}
 		// Written after the loop so stage 10's value overrides the 0 the loop gave it.
-		SecurePrefs.SetInt(StagesNames.GetStageFileName(10) + "State",2);
+		SecurePrefs.SetInt(StagesNames.GetStageFileName(10) + "State",(int)PlanetStageIcon.EStageStatus.STAGE_STATE_AVAILABLE);
 		
 	}
 	[ContextMenu("Skasuj Save'a")]
