@@ -52,7 +52,7 @@ public class DialogEndGame : TDialog
     private float m_fTimer;
     private int m_nCurrentCrystal;
 
-    private Vector3 m_vInitScaleFailed;
+    private Vector3 m_vInitScale;
     private int m_nJustUnlockedGems;
     private float m_fTimerShowingPoints;
    
@@ -79,7 +79,7 @@ public class DialogEndGame : TDialog
 
         // Keeps the editor scale so every reopen can reset the dialog after the pop-up animation
         // has rescaled it.
-        m_vInitScaleFailed = transform.localScale;
+        m_vInitScale = transform.localScale;
     }
 
 	// Update is called once per frame
@@ -423,7 +423,7 @@ public class DialogEndGame : TDialog
 
                 // Update and click handling stay off until the pop-up animation calls EvPopUpEnd.
                 enabled = false;
-                transform.localScale = m_vInitScaleFailed;
+                transform.localScale = m_vInitScale;
                 animation.Rewind("DlgEndGamePopUp");
                 animation.Play("DlgEndGamePopUp");
 

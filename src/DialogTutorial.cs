@@ -89,13 +89,13 @@ public class DialogTutorial : TDialog
 	public void InitHelpImages()
 	{
 		_Tutorial = new TutorialData[_HelpImages.transform.childCount];
-		for( int c_b=0;c_b<_HelpImages.transform.childCount;++c_b)
+		for( int i=0;i<_HelpImages.transform.childCount;++i)
 		{
-			_Tutorial[c_b] = new TutorialData();
-			_Tutorial[c_b]._TutorialObject = _HelpImages.transform.GetChild(c_b).gameObject;
-			// Ids follow the child order under _HelpImages: child index c_b becomes enum value
-			// c_b, so reordering the children changes the mapping.
-			_Tutorial[c_b]._TutorialID = (MenuHelp.EUnlockHelp)c_b;
+			_Tutorial[i] = new TutorialData();
+			_Tutorial[i]._TutorialObject = _HelpImages.transform.GetChild(i).gameObject;
+			// Ids follow the child order under _HelpImages: child index i becomes enum value i,
+			// so reordering the children changes the mapping.
+			_Tutorial[i]._TutorialID = (MenuHelp.EUnlockHelp)i;
 		}
 	}
 }

@@ -126,9 +126,7 @@ public class GUICamera : MonoBehaviour
                 TowerButton.gameObject.SetActiveRecursively(true);
                 TowerButton.SetVisible(true, false);
                 TowerButton.SetEnabledTower(true);
-                Vector3 vTowerIconPos = new Vector3();
-
-                vTowerIconPos = TowerButton.transform.position;
+                Vector3 vTowerIconPos = TowerButton.transform.position;
                 // Icons are laid out right to left from the screen's right edge. Slot i of n sits
                 // at right edge - n*ICON_SIZE + i*ICON_SIZE - ICON_OFFSET_FROM_RIGHT, so with
                 // three icons and a right edge of 160 the slots are at x = 0, 50 and 100.

@@ -249,13 +249,13 @@ public class TutorialStormCloud : TTutorial
 	
 	private void CreatePowerUp()
 	{	
-		GameObject ogMPowerUp = Instantiate(_PowerUpStormCloud,_InitPos,_PowerUpStormCloud.transform.localRotation) as GameObject;
-		PowerUpStage coMPU = ogMPowerUp.GetComponent<PowerUpStage>();
+		GameObject goPowerUp = Instantiate(_PowerUpStormCloud,_InitPos,_PowerUpStormCloud.transform.localRotation) as GameObject;
+		PowerUpStage coPowerUp = goPowerUp.GetComponent<PowerUpStage>();
 		// Clouds always travel leftward from _InitPos and carry no monster.
-		coMPU.SetSplineDir(Vector3.left);
-		coMPU.SetMonsterCarring(null);
+		coPowerUp.SetSplineDir(Vector3.left);
+		coPowerUp.SetMonsterCarring(null);
 
-		CoinsManager.instance.AddPowerUp(ogMPowerUp);
+		CoinsManager.instance.AddPowerUp(goPowerUp);
 	}
 	
 	public void OnDestroy()

@@ -236,11 +236,11 @@ public class TutorialTornado : TTutorial
 	
 	private void CreatePowerUp()
 	{	
-		GameObject ogMPowerUp = Instantiate(_PowerUpTornado,_InitPos,_PowerUpTornado.transform.localRotation) as GameObject;
-		PowerUpStage coMPU = ogMPowerUp.GetComponent<PowerUpStage>();
-		coMPU.SetSplineDir(Vector3.left);
-		coMPU.SetMonsterCarring(null);
-		CoinsManager.instance.AddPowerUp(ogMPowerUp);
+		GameObject goPowerUp = Instantiate(_PowerUpTornado,_InitPos,_PowerUpTornado.transform.localRotation) as GameObject;
+		PowerUpStage coPowerUp = goPowerUp.GetComponent<PowerUpStage>();
+		coPowerUp.SetSplineDir(Vector3.left);
+		coPowerUp.SetMonsterCarring(null);
+		CoinsManager.instance.AddPowerUp(goPowerUp);
 	}
 	
 	public void OnDestroy()
