@@ -353,8 +353,8 @@ public class Console : MonoBehaviour
 		InitSaveGame.StaticClearSave();
 	}
 	/// <summary>
-	/// Stages in state -1 (no saved value), 0 or 3 are set to 2; stages in any other state are left
-	/// unchanged.
+	/// Stages with no saved state, hidden or not available are made available; stages in any other
+	/// state are left unchanged.
 	/// </summary>
 	public static void UnlockAllStages()
 	{
@@ -363,9 +363,9 @@ public class Console : MonoBehaviour
 		while(enumerator.MoveNext())
 		{
 			nPickedValue = SecurePrefs.GetInt(enumerator.Value.ToString() + "State", -1);
-			if(nPickedValue == -1 || nPickedValue == 0 || nPickedValue == 3)
+			if(nPickedValue == -1 || nPickedValue == (int)PlanetStageIcon.EStageStatus.STAGE_STATE_HIDE || nPickedValue == (int)PlanetStageIcon.EStageStatus.STAGE_STATE_NOT_AVAILABLE)
 			{
-				SecurePrefs.SetInt(enumerator.Value.ToString() + "State", 2);
+				SecurePrefs.SetInt(enumerator.Value.ToString() + "State", (int)PlanetStageIcon.EStageStatus.STAGE_STATE_AVAILABLE);
 				MonoBehaviour.print(enumerator.Value.ToString() + "State");
 			}
 		}

@@ -68,7 +68,7 @@ public class MainMenuCameraScript : MonoBehaviour
         AboutDialog.ButtonClicked += new GUIDialog3DScript.ButtonClickedDelegate(CreditsDialog_ButtonClicked);
         m_ActiveRNS = PathToMain;
 
-		SecurePrefs.SetInt("Stage0.0_testgroundState", 2);
+		SecurePrefs.SetInt("Stage0.0_testgroundState", (int)PlanetStageIcon.EStageStatus.STAGE_STATE_AVAILABLE);
 			
 		// NumOpenedMainMenu steps 0→1→2→3 over visits: 1 is written on the first visit, 2 only
 		// once UnlockBtnHiScore is 1, 3 only once UnlockBtnMoreGames is 1. MoreGames stays hidden
