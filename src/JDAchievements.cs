@@ -277,7 +277,7 @@ public class JDAchievements : MonoBehaviour
 	/// </summary>
 	void AwardAchievement( string strId )
 	{
-		( m_vAchievements as Dictionary<string, bool>)[strId] = true;
+		m_vAchievements[strId] = true;
 		SecurePrefs.SetInt( strId, 1 );
 		JDGameCenter.UnlockAchievement( strId );
 		if ( EventAchievementAwarded != null ) EventAchievementAwarded( strId );

@@ -116,8 +116,7 @@ public class JDGameCenter : MonoBehaviour
 		print ("UpdateHighscores");
 		if ( IsGameServiceActive() )
 		{
-			Dictionary<string, int> iterator = m_vCashedLeadrboards;
-			foreach (KeyValuePair<string, int> pair in iterator)
+			foreach (KeyValuePair<string, int> pair in m_vCashedLeadrboards)
 				ReportScore(pair.Key, pair.Value);
 		}
 	}
@@ -371,8 +370,7 @@ public class JDGameCenter : MonoBehaviour
 		print ("SaveHiscores");
 		SecurePrefs.SetInt( "SavedHiscoresNum", m_vCashedLeadrboards.Count );
 		int i = 0;
-		Dictionary<string, int> iterator = m_vCashedLeadrboards;
-		foreach (KeyValuePair<string, int> pair in iterator)
+		foreach (KeyValuePair<string, int> pair in m_vCashedLeadrboards)
 		{
 			SecurePrefs.SetString( "SavedHiscoresName"+i, pair.Key );
 			SecurePrefs.SetInt   ( "SavedHiscoresScore"+i, pair.Value );

@@ -715,7 +715,7 @@ public class JellyBot2 : MonoBehaviour {
 		m_vCurrentActions.Clear();
 		// The replay queue is a copy, so ActivateSavedActions can consume it without losing the
 		// saved plan.
-		m_vCurrentActions.AddRange(m_vAllSavedWaveActions.GetRange(0, m_vAllSavedWaveActions.Count));
+		m_vCurrentActions.AddRange(m_vAllSavedWaveActions);
 		
 		// Waves finished out of order in the last attempt must not carry over into the new one.
 		m_vWavesDestroid.Clear();

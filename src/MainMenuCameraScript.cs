@@ -148,7 +148,7 @@ public class MainMenuCameraScript : MonoBehaviour
 		// Progress percent assumes 10 gems per gameplay stage; e.g. 45 gems over 5 stages gives
 		// 45/50*100 = 90.0%. Zero stages divides by zero and yields a non-finite result, not an
 		// exception, since the maths is float.
-		_GameProgress.text = _GameProgress.text + ((float)SecurePrefs.GetInt("TotalGemHiScore", 0)/(StagesNames.NumGameplayStages()*10.0f)*100.0f).ToString("F1") + "%";
+		_GameProgress.text = _GameProgress.text + (SecurePrefs.GetInt("TotalGemHiScore", 0)/(StagesNames.NumGameplayStages()*10.0f)*100.0f).ToString("F1") + "%";
     }
 
 	void OnDestroy()

@@ -327,7 +327,7 @@ public class MenuHelp : MonoBehaviour
 		{
         	// Image 0 is zeroed when it is the active one; the chain assignment also resets m_vTmp
         	// to zero as the layout origin.
-        	m_vTmp = m_vTmp = HelpImages[m_nActiveImg].transform.localPosition = Vector3.zero;
+        	m_vTmp = HelpImages[m_nActiveImg].transform.localPosition = Vector3.zero;
         	HelpImages[0].transform.localPosition = m_vTmp;
        	 	HelpImages[0].SetActiveRecursively(true);
         	m_nActiveImg = 0;
