@@ -32,7 +32,7 @@ public class GUILoadingScreen2 : MonoBehaviour
 	private EScreenState m_eScreenState;
 	
 	private GameObject m_GOLoadingStr;
-	private GameObject m_GOProgressBarBgr;
+	private GameObject m_GOProgressFill;
 	
 	private Color m_vBgrColor = new Color(1,1,1,0);
 	private Color m_vTextColor;
@@ -44,7 +44,7 @@ public class GUILoadingScreen2 : MonoBehaviour
 	private Material m_COScreenMaterial;
 	private Material m_COBackgroundMaterial;
 	private Material m_COProgressBarMaterial;
-	private Material m_COProgressBarBgrMaterial;
+	private Material m_COProgressFillMaterial;
 	private Material m_COStrGameTipMaterial;
 	
 	public EScreenState ScreenState {get {return m_eScreenState;} }
@@ -57,7 +57,7 @@ public class GUILoadingScreen2 : MonoBehaviour
 			// Progress scales the bar's child along x from 0 up to its authored width; 0.5 with a
 			// width of 4 gives a scale of 2.
 			m_vProgressScale.x = m_fMaxScaleX * m_fLoadingProgress;
-			m_GOProgressBarBgr.transform.localScale = m_vProgressScale;
+			m_GOProgressFill.transform.localScale = m_vProgressScale;
 		}
 		get { return m_fLoadingProgress; }
 	}
@@ -81,16 +81,16 @@ public class GUILoadingScreen2 : MonoBehaviour
 		
 		// The bar's first child is the growing fill; its starting x scale is taken as 100% and it
 		// then collapses to zero.
-		m_GOProgressBarBgr = _ProgressBar.transform.GetChild(0).gameObject;
-		m_vProgressScale = m_GOProgressBarBgr.transform.localScale;
+		m_GOProgressFill = _ProgressBar.transform.GetChild(0).gameObject;
+		m_vProgressScale = m_GOProgressFill.transform.localScale;
 		m_fMaxScaleX = m_vProgressScale.x;
 		m_vProgressScale.x = 0;
-		m_GOProgressBarBgr.transform.localScale = m_vProgressScale;
+		m_GOProgressFill.transform.localScale = m_vProgressScale;
 		
 		m_COScreenMaterial = _Screen.renderer.material;
 		m_COBackgroundMaterial = _Background.renderer.material;
 		m_COProgressBarMaterial = _ProgressBar.renderer.material;
-		m_COProgressBarBgrMaterial = m_GOProgressBarBgr.renderer.material;
+		m_COProgressFillMaterial = m_GOProgressFill.renderer.material;
 		m_COStrGameTipMaterial = _StrGameTip.renderer.material;
 	}
 	
@@ -104,7 +104,7 @@ public class GUILoadingScreen2 : MonoBehaviour
 		m_COScreenMaterial.SetColor("_Color", m_vBgrColor);
 		m_COBackgroundMaterial.SetColor("_Color", m_vBgrColor);
 		m_COProgressBarMaterial.SetColor("_Color", m_vBgrColor);
-		m_COProgressBarBgrMaterial.SetColor("_Color", m_vBgrColor);
+		m_COProgressFillMaterial.SetColor("_Color", m_vBgrColor);
 		m_COStrGameTipMaterial.SetColor("_Color", m_vBgrColor);
 	}
 	
@@ -205,7 +205,7 @@ public class GUILoadingScreen2 : MonoBehaviour
 			m_COScreenMaterial.SetColor("_Color", m_vBgrColor);	
 			
 			m_COProgressBarMaterial.SetColor("_Color", m_vBgrColor);
-			m_COProgressBarBgrMaterial.SetColor("_Color", m_vBgrColor);
+			m_COProgressFillMaterial.SetColor("_Color", m_vBgrColor);
 			m_COStrGameTipMaterial.SetColor("_Color", m_vBgrColor);
 		}
 		else
@@ -214,7 +214,7 @@ public class GUILoadingScreen2 : MonoBehaviour
 			m_COScreenMaterial.SetColor("_Color", m_vBgrColor);	
 			
 			m_COProgressBarMaterial.SetColor("_Color", m_vBgrColor);
-			m_COProgressBarBgrMaterial.SetColor("_Color", m_vBgrColor);
+			m_COProgressFillMaterial.SetColor("_Color", m_vBgrColor);
 			m_COStrGameTipMaterial.SetColor("_Color", m_vBgrColor);
 			
 			// Loading the scene ends the fade-in; the object survives the load through
@@ -266,7 +266,7 @@ public class GUILoadingScreen2 : MonoBehaviour
 				m_COScreenMaterial.SetColor("_Color", m_vBgrColor);
 				
 				m_COProgressBarMaterial.SetColor("_Color", m_vBgrColor);
-				m_COProgressBarBgrMaterial.SetColor("_Color", m_vBgrColor);
+				m_COProgressFillMaterial.SetColor("_Color", m_vBgrColor);
 				m_COStrGameTipMaterial.SetColor("_Color", m_vBgrColor);
 			}
 			else
@@ -276,7 +276,7 @@ public class GUILoadingScreen2 : MonoBehaviour
 				m_COScreenMaterial.SetColor("_Color", m_vBgrColor);
 				
 				m_COProgressBarMaterial.SetColor("_Color", m_vBgrColor);
-				m_COProgressBarBgrMaterial.SetColor("_Color", m_vBgrColor);
+				m_COProgressFillMaterial.SetColor("_Color", m_vBgrColor);
 				m_COStrGameTipMaterial.SetColor("_Color", m_vBgrColor);
 				
 				// Alpha is set back to 1 so the background fade-out starts fully opaque.
@@ -306,7 +306,7 @@ public class GUILoadingScreen2 : MonoBehaviour
 		LoadingProgress = 1;
 		
 		m_COProgressBarMaterial.SetColor("_Color", m_vBgrColor);
-		m_COProgressBarBgrMaterial.SetColor("_Color", m_vBgrColor);
+		m_COProgressFillMaterial.SetColor("_Color", m_vBgrColor);
 		m_COStrGameTipMaterial.SetColor("_Color", m_vBgrColor);
 	}
 	
@@ -330,7 +330,7 @@ public class GUILoadingScreen2 : MonoBehaviour
 		LoadingProgress = 0.0f;
 		
 		m_COProgressBarMaterial.SetColor("_Color", m_vBgrColor);
-		m_COProgressBarBgrMaterial.SetColor("_Color", m_vBgrColor);
+		m_COProgressFillMaterial.SetColor("_Color", m_vBgrColor);
 		m_COStrGameTipMaterial.SetColor("_Color", m_vBgrColor);
 		_ProgressBar.SetActiveRecursively(true);
 		
@@ -354,7 +354,7 @@ public class GUILoadingScreen2 : MonoBehaviour
 	
 		_ProgressBar.SetActiveRecursively(true);
 		m_COProgressBarMaterial.SetColor("_Color", m_vBgrColor);
-		m_COProgressBarBgrMaterial.SetColor("_Color", m_vBgrColor);
+		m_COProgressFillMaterial.SetColor("_Color", m_vBgrColor);
 		m_COStrGameTipMaterial.SetColor("_Color", m_vBgrColor);
 		
 		m_vBgrColor.a = 1;

@@ -70,7 +70,7 @@ public class JellyBot2 : MonoBehaviour {
 	
 	private Dictionary<int, int> m_vNumReturns = new Dictionary<int, int> ();
 	
-	private int NUM_TRIES_BEFORE_RETURN = 20;
+	private int m_nNumTriesBeforeReturn = 20;
 	
 	public int CurrNumTries {
 		get {
@@ -101,13 +101,13 @@ public class JellyBot2 : MonoBehaviour {
 	
 	public int NumTriesBeforeReturn {
 		get {
-			return NUM_TRIES_BEFORE_RETURN;
+			return m_nNumTriesBeforeReturn;
 		}
 		set {
-			NUM_TRIES_BEFORE_RETURN = value;
+			m_nNumTriesBeforeReturn = value;
 			// At least one try is required before stepping back.
-			if (NUM_TRIES_BEFORE_RETURN < 1)
-				NUM_TRIES_BEFORE_RETURN = 1;
+			if (m_nNumTriesBeforeReturn < 1)
+				m_nNumTriesBeforeReturn = 1;
 		}
 	}
 	
@@ -668,7 +668,7 @@ public class JellyBot2 : MonoBehaviour {
 			m_vAllSavedWaveActions.RemoveAt(m_vAllSavedWaveActions.Count - 1);	
 		}
 		//------------------------
-		if (m_nCurrNumTries > NUM_TRIES_BEFORE_RETURN 
+		if (m_nCurrNumTries > m_nNumTriesBeforeReturn 
 			&& m_vAllSavedWaveActions.Count > 0) {
 			
 			if (!m_vNumReturns.ContainsKey(m_nCurrMaxWaveKilled)) {
