@@ -33,10 +33,10 @@ public class GUILeaderboardRank : MonoBehaviour
 	/// <summary>
 	/// Unlike the overload above, the "N/A" here omits _InitText.
 	/// </summary>
-	public void SetGameCenterScore(string nScore)
+	public void SetGameCenterScore(string strScore)
 	{
-		if(!string.IsNullOrEmpty(nScore))
-			_TextMesh.text = _InitText + nScore;
+		if(!string.IsNullOrEmpty(strScore))
+			_TextMesh.text = _InitText + strScore;
 		else if(!_ShowOnlyIfAvailable)
 			_TextMesh.text = "N/A";
 	}

@@ -185,10 +185,10 @@ public class KineticScrollBase : MonoBehaviour
 	
     public void Start()
     {
-		GameObject l_COMainCamera = GameObject.FindGameObjectWithTag("MainCamera");
-		if( l_COMainCamera != null && l_COMainCamera.camera != null )
+		GameObject l_GOMainCamera = GameObject.FindGameObjectWithTag("MainCamera");
+		if( l_GOMainCamera != null && l_GOMainCamera.camera != null )
 		{
-			m_Camera = l_COMainCamera.camera;
+			m_Camera = l_GOMainCamera.camera;
 		}
 		else
 		{

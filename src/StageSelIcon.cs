@@ -4,12 +4,12 @@ using UnityEngine;
 public class StageSelIcon : MonoBehaviour
 {
 	private Transform m_COTransform;
-	private Quaternion m_mRot1;
+	private Quaternion m_oUprightRot;
 
 	void Start ()
 	{
 		m_COTransform = transform;
-		m_mRot1= Quaternion.Euler (0, 0, 0);
+		m_oUprightRot= Quaternion.Euler (0, 0, 0);
 	}	
 	
 	void Update () 
@@ -17,9 +17,9 @@ public class StageSelIcon : MonoBehaviour
 		
 		// Forces a world rotation of identity every frame, keeping the icon upright while its
 		// parent rotates.
-		if( m_COTransform.rotation != m_mRot1 ) 
+		if( m_COTransform.rotation != m_oUprightRot ) 
 		{
-			m_COTransform.rotation = m_mRot1;
+			m_COTransform.rotation = m_oUprightRot;
 		}
 	}
 	

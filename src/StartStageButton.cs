@@ -42,7 +42,7 @@ private enum EButtonState :int
     /// </summary>
     private int             m_nNumPerfectLevels;
 
-    private Color m_COColor;
+    private Color m_vColor;
     // Statyczne $#
     public              static StartStageButton instance;
 
@@ -82,18 +82,18 @@ private enum EButtonState :int
             {
                 // Alpha climbs from 0 towards 1 as the timer falls, e.g. 0.1 s left of 0.4 gives 1
                 // - 0.25 = 0.75.
-                m_COColor.a = 1f - m_fTimer / _TimeBlendStageMinimap;
-                _GOMiniMap.renderer.material.SetColor("_Color", m_COColor);
+                m_vColor.a = 1f - m_fTimer / _TimeBlendStageMinimap;
+                _GOMiniMap.renderer.material.SetColor("_Color", m_vColor);
             }                
             else 
             {
-                m_COColor.a = 0f;
+                m_vColor.a = 0f;
                 m_fTimer = 0f;
 
                 // Once the blend ends, the secondary texture becomes the main one and alpha drops
                 // to 0, so the next fade starts from the texture now shown.
                 _GOMiniMap.renderer.material.SetTexture("_MainTex", _GOMiniMap.renderer.material.GetTexture("_SecTex"));
-                _GOMiniMap.renderer.material.SetColor("_Color", m_COColor);
+                _GOMiniMap.renderer.material.SetColor("_Color", m_vColor);
             }
         }  
 	}
