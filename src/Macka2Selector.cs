@@ -87,8 +87,7 @@ public class Macka2Selector : MonoBehaviour
         m_tColor = new Color[m_nNumVerticesPerBranch];
         m_tUVs = new Vector2[m_nNumVerticesPerBranch];
 
-        int _tTrianglesPerBranch = _KonarLiczbaQuadow * 3 * 2;
-        m_tTriangles = new int[_tTrianglesPerBranch];
+        m_tTriangles = new int[_KonarLiczbaQuadow * 3 * 2];
 
         int l_index = 0;
         int l_nFirstIndex = 0;

@@ -135,9 +135,8 @@ public class MackaSelector : MonoBehaviour {
 		m_tColor		= new Color[m_nNumVerticesPerBranch];
 		m_tUVs			= new Vector2[m_nNumVerticesPerBranch];
 		
-		int nTriSize = _KonarLiczbaQuadow;
 		// Two triangles of three indices per quad, e.g. 6 quads need 36 indices.
-		m_tTriangles	= new int[nTriSize * 3 * 2];
+		m_tTriangles	= new int[_KonarLiczbaQuadow * 3 * 2];
 		int nTriIndex = 0;
 		int nVertIndex = 0;
 		for(int i = 0; i < _KonarLiczbaQuadow; ++i)
@@ -302,12 +301,12 @@ public class MackaSelector : MonoBehaviour {
 	{
 		// The V coordinate runs from 0 to 4 over the whole length, so the texture repeats four
 		// times along the tentacle.
-		float fRange = 4.0f / (float)(_KonarLiczbaQuadow);
+		float fRange = 4.0f / _KonarLiczbaQuadow;
 		int nIndex = startIndex;
 		for(int i = 0; i < _KonarLiczbaQuadow; ++i)
 		{
 			nIndex = startIndex + i * 2;
-			m_tUVs[nIndex].y		= (float)i * fRange;
+			m_tUVs[nIndex].y		= i * fRange;
 			m_tUVs[nIndex + 1].x	= 1.0f;
 			m_tUVs[nIndex + 1].y	= m_tUVs[nIndex].y;
 
@@ -336,7 +335,7 @@ public class MackaSelector : MonoBehaviour {
 		for(int i = 0; i < _KonarLiczbaQuadow; ++i)
 		{
 			nIndex = nStartIndex + i * 2;
-			fTime += 1.0f / (float)_KonarLiczbaQuadow;
+			fTime += 1.0f / _KonarLiczbaQuadow;
 			
 			// Each new row sits one segment beyond the midpoint of the previous row, and its
 			// half-width comes from the shape curve read from tip to base.

@@ -222,7 +222,7 @@ public class RosnacaMacka : MonoBehaviour
 		{
 			// j runs to Resolution inclusive, so the last vertex repeats the first position with u
 			// = 1.
-			float unit = (float)j;
+			float unit = j;
 			unit /= Resolution;
 		
 			/// pseudo circle parameters in hmm polar coordinates + radius scaled
