@@ -181,22 +181,18 @@ public class CameraInput : MonoBehaviour
 		
 		//------ LEWA GORA ROGU EKRANU -----------------
 		if(vLeftTop.x < m_vRightBottomBoundingBox.x) { 					//Dalismy za prawo
-			float f = m_vRightBottomBoundingBox.x - vLeftTop.x;
-			vDragOffset.x = f;
+			vDragOffset.x = m_vRightBottomBoundingBox.x - vLeftTop.x;
 		}
 		if(vLeftTop.z < m_vRightBottomBoundingBox.z){ 					//Poszlismy przesadzic w dol
-			float f = m_vRightBottomBoundingBox.z - vLeftTop.z;
-			vDragOffset.z = f;
+			vDragOffset.z = m_vRightBottomBoundingBox.z - vLeftTop.z;
 		}
 		
 		//------ PRAWY DOL ROGU EKRANU ---------------
 		if(vRightBottom.x > m_vLeftTopBoundingBox.x) {					//Dalismy za lewo
-			float f = m_vLeftTopBoundingBox.x - vRightBottom.x;
-			vDragOffset.x += f;
+			vDragOffset.x += m_vLeftTopBoundingBox.x - vRightBottom.x;
 		}
 		if(vRightBottom.z > m_vLeftTopBoundingBox.z) {					//Poszlismy przesadzic w gore
-			float f = m_vLeftTopBoundingBox.z - vRightBottom.z;
-			vDragOffset.z += f;
+			vDragOffset.z += m_vLeftTopBoundingBox.z - vRightBottom.z;
 		}
 			
 		//-------------------------------------------------------------
@@ -208,9 +204,8 @@ public class CameraInput : MonoBehaviour
 		Vector3 v1 = Camera.main.ScreenToWorldPoint(m_vLastMouseScreenPos);
 		Vector3 v2 = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 
-		// Dividing by nothing here: the world delta is scaled by DragSensiblity and subtracted so
-		// the scene follows the finger, e.g. a 1-unit finger move with 0.8 moves the target 0.8
-		// the other way.
+		// The world delta is scaled by DragSensiblity and subtracted so the scene follows the finger,
+		// e.g. a 1-unit finger move with 0.8 moves the target 0.8 the other way.
 		Vector3 v = v2 - v1;
 		v.y = 0;
 		v *= DragSensiblity;

@@ -123,8 +123,8 @@ public class FxManager : MonoBehaviour
     {
         Component[] tParticles = goFx.GetComponentsInChildren(typeof(ParticleEmitter));
 
-        foreach (ParticleEmitter toCo in tParticles)
-            toCo.emit = bEnabled;
+        foreach (ParticleEmitter coEmitter in tParticles)
+            coEmitter.emit = bEnabled;
     }
 
     //Check the particle of this type is finished ( its game objects are destroyed).

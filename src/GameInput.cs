@@ -176,8 +176,7 @@ public class GameInput : MonoBehaviour
             MonsterManager.instance.GetMonstersInRangeSorted(ref tlPrtMon, vWorldPos, 0.1f);
             if (tlPrtMon.Count > 0)
             {
-                MonsterManager.CMonsterDistPair tCoPair = tlPrtMon[0];
-                tCoPair.m_COObj.Hit(100.0f);
+                tlPrtMon[0].m_COObj.Hit(100.0f);
             }
         }
         return true;

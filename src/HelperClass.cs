@@ -82,7 +82,6 @@ public class HelperClass : MonoBehaviour
         if (goManager.transform.GetChildCount() > 0)
         {
             float fTemp = 0f;
-            CDistPair coPair;
             Transform toTemp;
             for (int i = 0; i < goManager.transform.GetChildCount(); ++i)
             {
@@ -90,8 +89,7 @@ public class HelperClass : MonoBehaviour
                 fTemp = (toTemp.position - vPos).sqrMagnitude;
                 if (fTemp < fRange)
                 {
-                    coPair = new CDistPair(fTemp, toTemp.gameObject);
-                    vObjList.Add(coPair);
+                    vObjList.Add(new CDistPair(fTemp, toTemp.gameObject));
                 }
             }
         }
@@ -151,17 +149,17 @@ public class HelperClass : MonoBehaviour
         SecurePrefs.DeleteKey(strPrefName + "Z");
     }
 
-    public static void SaveStrToPrefs(string fValue, string strPrefName)
+    public static void SaveStrToPrefs(string strValue, string strPrefName)
     {
-        SecurePrefs.SetString(strPrefName, fValue);
+        SecurePrefs.SetString(strPrefName, strValue);
     }
 
     public static string LoadStrFromPrefs(string strPrefName)
     {
-        string fValue = SecurePrefs.GetString(strPrefName, string.Empty);
+        string strValue = SecurePrefs.GetString(strPrefName, string.Empty);
         SecurePrefs.DeleteKey(strPrefName);
 
-        return fValue;
+        return strValue;
     }
 
     public static void SaveFloatToPrefs(float fValue, string strPrefName)
@@ -200,23 +198,23 @@ public class HelperClass : MonoBehaviour
         return nValue;
     }
 
-    public static void SaveBooleanToPrefs(bool fValue, string strPrefName)
+    public static void SaveBooleanToPrefs(bool bValue, string strPrefName)
     {
-        SecurePrefs.SetInt(strPrefName, System.Convert.ToInt32(fValue));
+        SecurePrefs.SetInt(strPrefName, System.Convert.ToInt32(bValue));
     }
 
-    public static void LoadBooleanFrom(ref bool fValue, string strPrefName)
+    public static void LoadBooleanFrom(ref bool bValue, string strPrefName)
     {
-        fValue = System.Convert.ToBoolean(SecurePrefs.GetInt(strPrefName, 0));
+        bValue = System.Convert.ToBoolean(SecurePrefs.GetInt(strPrefName, 0));
         SecurePrefs.DeleteKey(strPrefName);
     }
 
     /// <summary>
     /// Unlike LoadBooleanFrom, the key is kept so it can be read again.
     /// </summary>
-    public static void LoadBooleanFromNoDelete(ref bool fValue, string strPrefName)
+    public static void LoadBooleanFromNoDelete(ref bool bValue, string strPrefName)
     {
-        fValue = System.Convert.ToBoolean(SecurePrefs.GetInt(strPrefName, 0));
+        bValue = System.Convert.ToBoolean(SecurePrefs.GetInt(strPrefName, 0));
     }
 
     /// <summary>
