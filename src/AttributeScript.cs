@@ -29,8 +29,8 @@ public class IndexPropertyAttribute : Attribute
 }
 
 /// <summary>
-/// This name matches an attribute in UnityEngine, so references in files that import that namespace
-/// can become ambiguous.
+/// Has the name of the UnityEngine attribute; the scripts, which declare no namespace, bind
+/// [HideInInspector] to this one.
 /// </summary>
 public class HideInInspector : Attribute {
 	public HideInInspector()
