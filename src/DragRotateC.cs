@@ -108,8 +108,7 @@ public class DragRotateC : MonoBehaviour {
         if (!finger_left_planet) {
             Vector3 avgPreviousDir = Vector3.zero;
             for (int i = 0; i != previousDirList.Count; i++) {
-                Vector3 vec = previousDirList[i];
-                avgPreviousDir += vec;
+                avgPreviousDir += previousDirList[i];
             }
             avgPreviousDir = avgPreviousDir / numberAverages;
             Kick(currentDir, avgPreviousDir);

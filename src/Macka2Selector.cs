@@ -303,8 +303,8 @@ public class Macka2Selector : MonoBehaviour
             Vector3 l_vSplinePoint;
             Vector3 l_vSplinePointDerivate;            
             Vector3 l_vOffsetPos = m_COTransform.position;
-            int q = 0;
-            int l_nStartIndex = q;
+            int nBranchStart = 0;
+            int l_nStartIndex = nBranchStart;
             l_vSplinePoint = _Path.GetPosition(0.0f);
             // The tangent comes from a 0.001 step. Crossing it with forward gives the ribbon's
             // sideways direction in the XY plane.
@@ -324,7 +324,7 @@ public class Macka2Selector : MonoBehaviour
 
             for (int i = 0; i < _KonarLiczbaQuadow; i++)
             {
-                l_nStartIndex = q + i * 2;
+                l_nStartIndex = nBranchStart + i * 2;
                 l_vSplinePoint = _Path.GetPosition(m_fDeltaSpline * (i + 1));
                 // A backward difference keeps the sample parameter at or below 1 for the last
                 // point.
@@ -351,8 +351,8 @@ public class Macka2Selector : MonoBehaviour
     /// </summary>
     public void RestartPos()
     {
-        int q = 0;
-        int l_nStartIndex = q;
+        int nBranchStart = 0;
+        int l_nStartIndex = nBranchStart;
         Vector3 l_vPointPos;
 
         l_vPointPos = m_vStartPos + m_vLineWidth;
@@ -362,7 +362,7 @@ public class Macka2Selector : MonoBehaviour
 
         for (int i = 0; i < _KonarLiczbaQuadow; i++)
         {
-            l_nStartIndex = q + i * 2;
+            l_nStartIndex = nBranchStart + i * 2;
             m_tVertices[l_nStartIndex + 2] = l_vMinPointPos;            
             m_tVertices[l_nStartIndex + 3] = l_vPointPos;
         }
